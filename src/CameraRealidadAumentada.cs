@@ -122,7 +122,7 @@ public class CameraRealidadAumentada : CameraBase
 		{
 			Destroy(t.gameObject);
 		}
-		TorreRival[] ob2 = TowerManager.sInstance.mPosTorresJugadores;
+		TorreRival[] ob2 = TowerManager.sInstance.mPosTorresJugadores.ToArray();
 		foreach (TorreRival t in ob2)
 		{
 			t.gameObject.SetActive(false);

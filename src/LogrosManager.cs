@@ -479,13 +479,17 @@ public static class LogrosManager
         {
             //Ya esta contado para hoy, skipear
         }
-        else if ((ultimoDiaJugado == dayOfYear - 1) || (dayOfYear == 0 && ultimoDiaJugado >= 364))
+        else if ((ultimoDiaJugado == dayOfYear - 1) || (dayOfYear == 1 && ultimoDiaJugado >= 365))
         {
             //Ayer jugo, contamos siguiente día
             UserManager.mExtraRecompensas[sDiasJugadosUltimoDia] = dayOfYear;
-            // The last-day value is stored only when the streak grows, so a call on a day that
-            // neither repeats nor follows the stored day changes no counter here.
             UserManager.mExtraRecompensas[sDiasJugadosCurrent] = ++diasSeguidos;
+        }
+        else
+        {
+            //Empieza una racha nueva de un día
+            UserManager.mExtraRecompensas[sDiasJugadosUltimoDia] = dayOfYear;
+            UserManager.mExtraRecompensas[sDiasJugadosCurrent] = diasSeguidos = 1;
         }
 
         //Actualizar en GPGS

@@ -27,7 +27,7 @@ public class MiribexGoogleAnalithics
     /// Every logging method checks for null first, so it is harmless to call them before OnInit or
     /// without an analytics component.
     /// </summary>
-    static public void Event(string categoria, string accion, string etiqueta, long value)
+    static public void Event(string categoria, string accion, string etiqueta = "", long value = 0)
     {
         if (mGoogleAnalythics != null)
         {

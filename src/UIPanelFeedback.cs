@@ -117,13 +117,8 @@ public class UIPanelFeedback : UIPanel
 
             MiribexGoogleAnalithics.Event("Feedback", mPuntuacion.ToString(), mInputComentario.text, ((mDarRecompensa) ? 0 : 100));
 
-            // Volver already opens Opciones when the panel is not a popup, so the check below
-            // opens it a second time.
+            // Volver opens Opciones when the panel is not a popup.
             OnClickButtonVolver(); 
-            if (!mPopupEntrar)
-            {
-                UIManager.sInstance.GoToOpciones();
-            }
         }
     }
     private void OnClickButtonVolver()

@@ -591,10 +591,12 @@ public class UIPanelInGame : MonoBehaviour
 
         Debug.Log("Copiamos a: " + tDestino);
 
-        // Copying throws if the destination already exists. This happens when the fallback
-        // destination is the same file as the source, or when two shots fall within the same
-        // second.
-        System.IO.File.Copy(Application.persistentDataPath + "/" + tFile, tDestino);
+        // The fallback destination is the capture itself, so there is nothing to copy. Copying
+        // throws if the destination already exists, as when two shots fall within the same second.
+        if (tDestino != Application.persistentDataPath + "/" + tFile)
+        {
+            System.IO.File.Copy(Application.persistentDataPath + "/" + tFile, tDestino);
+        }
     }
 
 

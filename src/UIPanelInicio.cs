@@ -62,6 +62,9 @@ public class UIPanelInicio : UIPanel {
 	}
 
 	private void OnClickButtonMultiplayer() {
+		SonidoManager.sInstance.PlaySonido (SonidoManager.sInstance.mClipClick, TowerManager.sInstance.mCamera.transform.position);
+		UIManager.sInstance.GoToMultiplayer ();
+		OnClickCerrar ();
 	}
 
 	private void OnClickButtonOpciones() {

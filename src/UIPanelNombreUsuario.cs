@@ -71,8 +71,16 @@ public class UIPanelNombreUsuario : UIPanel
             UIManager.sInstance.GoToCargando(false);
             WWWManager.sInstance.CreateUsuario(mTextNombre.text, (string res) =>
             {
-                // An empty or null response leaves the loading panel visible and shows no error.
-                if (res != null && res.Length > 0)
+                // An empty or null response hides the loading panel and shows the server error.
+                if (res == null || res.Length == 0)
+                {
+                    UIManager.sInstance.mUIPanelCargando.Ocultar();
+                    UIManager.sInstance.GoToMensajeError(IdiomaManager.GetString("ERROR_SERVER"), IdiomaManager.GetString("OK"), () =>
+                    {
+                        UIManager.sInstance.mUIPanelMensajeError.OnClickCerrar();
+                    });
+                }
+                else
                 {
                     JSONObject o = JSONObject.Parse(Utils.Base64Decode(res));
                     if (o != null && ParserOnline.IsValid(o))
