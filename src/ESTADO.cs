@@ -1,0 +1,8 @@
+/// <summary>
+/// Estado de un paseante: descansando o andando hacia su siguiente punto.
+/// </summary>
+public enum ESTADO
+{
+    DESCANSO,
+    ANADNDO
+}

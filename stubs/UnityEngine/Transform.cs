@@ -1,0 +1,126 @@
+// Stand-in for the Unity engine: Transform (local and world pose, hierarchy, directions).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World = 0, Self = 1 }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Vector3 mLocalPosition;
+        internal Quaternion mLocalRotation = Quaternion.identity;
+        internal Vector3 mLocalScale = Vector3.one;
+        [NonSerialized] internal Transform mParent;
+        [NonSerialized] internal List<Transform> mChildren = new List<Transform>();
+
+        public Vector3 localPosition { get => mLocalPosition; set => mLocalPosition = value; }
+        public Quaternion localRotation { get => mLocalRotation; set => mLocalRotation = value; }
+        public Vector3 localScale { get => mLocalScale; set => mLocalScale = value; }
+        public Vector3 localEulerAngles { get => mLocalRotation.eulerAngles; set => mLocalRotation = Quaternion.Euler(value); }
+
+        public Vector3 position
+        {
+            get => mParent == null ? mLocalPosition : mParent.TransformPoint(mLocalPosition);
+            set => mLocalPosition = mParent == null ? value : mParent.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation;
+            set => mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale);
+
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 up => rotation * Vector3.up;
+        public Vector3 right => rotation * Vector3.right;
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 inParent = mLocalPosition + mLocalRotation * Vector3.Scale(mLocalScale, p);
+            return mParent == null ? inParent : mParent.TransformPoint(inParent);
+        }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            if (mParent != null) p = mParent.InverseTransformPoint(p);
+            Vector3 v = Quaternion.Inverse(mLocalRotation) * (p - mLocalPosition);
+            return new Vector3(Div(v.x, mLocalScale.x), Div(v.y, mLocalScale.y), Div(v.z, mLocalScale.z));
+        }
+        static float Div(float a, float b) => b == 0 ? 0 : a / b;
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+
+        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * Quaternion.Euler(eulers);
+            else rotation = Quaternion.Euler(eulers) * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) => LookAt(target.position);
+        public void LookAt(Vector3 worldPosition)
+        {
+            if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
+        }
+        public void Translate(Vector3 translation) => position += rotation * translation;
+
+        // ---- hierarchy ----
+        public Transform parent { get => mParent; set => SetParent(value, true); }
+        public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
+        public int childCount => mChildren.Count;
+        public Transform GetChild(int index) => mChildren[index];
+        public IEnumerator GetEnumerator() => mChildren.ToArray().GetEnumerator();
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (string part in path.Split('/'))
+            {
+                t = t.mChildren.Find(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        public void SetSiblingIndex(int index)
+        {
+            if (mParent == null) return;
+            mParent.mChildren.Remove(this);
+            mParent.mChildren.Insert(Math.Min(Math.Max(index, 0), mParent.mChildren.Count), this);
+        }
+        public int GetSiblingIndex() => mParent == null ? 0 : mParent.mChildren.IndexOf(this);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
+
+        public void SetParent(Transform p) => SetParent(p, true);
+        /// <summary>Moves under p (null: to the scene root); keeps the world pose unless worldPositionStays is false.</summary>
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == mParent) return;
+            SetParentInternal(p, worldPositionStays);
+            EngineLoop.Refresh(gameObject);
+        }
+
+        internal void SetParentInternal(Transform p, bool worldPositionStays)
+        {
+            Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
+            if (mParent != null) mParent.mChildren.Remove(this);
+            else EngineLoop.SceneRoots.Remove(gameObject);
+            mParent = p;
+            if (p != null) p.mChildren.Add(this);
+            else EngineLoop.AddRoot(gameObject);
+            if (!worldPositionStays) return;
+            position = pos;
+            rotation = rot;
+            Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+            mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+        }
+    }
+}
