@@ -23,7 +23,6 @@ public static class Escena
     {
         sRaices.Clear();
         Obj("EventSystem").AddComponent<EventSystem>();
-        if (Environment.GetEnvironmentVariable("DEPURAR") != null) Obj("Depurar").AddComponent<Depurar>();
         var gm = Obj("GameManager").AddComponent<GameManager>();
         gm.mGoogleAnalytics = gm.gameObject.AddComponent<GoogleAnalyticsV4>();
         foreach (var t in new[] { typeof(WWWManager), typeof(PopupVideoManager), typeof(VungleAdsManager), typeof(AdmobManager), typeof(Purchaser) })
@@ -69,7 +68,7 @@ public static class Escena
         var viento = Obj("Viento", tiempo, default, false).AddComponent<Viento>();
         viento.mSonidoVento = Fuente("Vento", viento, Clip("Vento", 20f));
         viento.mWindZone = viento.gameObject.AddComponent<WindZone>();
-        viento.mFuerzaViento = 2;
+        viento.mFuerzaViento = 1;
         tiempo.Viento = viento.gameObject;
 
         ConstruirCamaras(tm);
@@ -275,7 +274,7 @@ public static class Escena
                 f.SetValue(ui, Panel(canvas, f.Name, f.FieldType));
         ui.mUIAnimatorObturadorCamera = Animador(Obj("mUIAnimatorObturadorCamera", canvas), ("AnimObturadorCamara", 0.5f, null));
         ui.mTextHashtag = Obj("mTextHashtag", canvas);
-        ui.mTextHashtag.AddComponent<Text>().text = "#Tower3D";
+        Obj("Texto", ui.mTextHashtag).AddComponent<Text>().text = "#TowerConstruction3D";
 
         var ig = ui.mUIPanelInGame;
         Dentro(ig, "mPanelMonedas", "mTextMoney", "mBUttonMonedas", "mImageIconMonedas");

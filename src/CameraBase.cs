@@ -52,14 +52,30 @@ public abstract class CameraBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Vuelve a mirar al inicio de la torre desde la posicion de inicio, sin pisos.
+    /// Vuelve a la posicion de inicio (CameraController la lleva alli). Si ya hay torre (se cambia de camara en plena
+    /// partida), al llegar sube hasta el ultimo piso.
     /// </summary>
     public virtual void Reiniciar()
     {
         StopAllCoroutines();
         target = mTargetInicial;
         offset = mPosIni - target.position;
-        mNumpisos = 0;
+        mNumpisos = TowerManager.sInstance.mListEdificios.Count;
+        if (mNumpisos > 0)
+        {
+            StartCoroutine(SubirTrasMoverCorroutine());
+        }
+    }
+
+    IEnumerator SubirTrasMoverCorroutine()
+    {
+        //CameraController marca isMovingNow justo despues de Reiniciar
+        yield return null;
+        while (isMovingNow)
+        {
+            yield return null;
+        }
+        StartCoroutine(SubirCorroutine());
     }
 
     public virtual void SubirPiso(float altura)
@@ -158,6 +174,8 @@ public abstract class CameraBase : MonoBehaviour
     /// </summary>
     public virtual void GoToCompletado()
     {
+        //la ronda ha terminado: el reloj se para (si no, un nivel con tiempo acabaria en game over detras del dialogo)
+        UIManager.sInstance.mUIPanelInGame.OnPauseContadorTiempo();
         if (TowerManager.sInstance.mIsPartidaOnline)
         {
             UIManager.sInstance.GoToGameOver(TowerManager.sInstance.mIntentos);

@@ -46,7 +46,7 @@ public class CameraRotativa : CameraBase
         mAlturaExtra = 0;
         mDistanciaExtra = 0;
         mDistanciaObjetivo = 0;
-        mCentro = target.position;
+        mCentro = mTargetInicial.position;
     }
 
     public override void SubirPiso(float altura)

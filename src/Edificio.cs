@@ -110,8 +110,8 @@ public class Edificio : MonoBehaviour
         float viento = TowerManager.sInstance.mFuerzaViento;
         if (viento != 0)
         {
-            //el viento la acelera de lado mientras cae
-            mRigidbody.velocity = mRigidbody.velocity + mDireccionViento * viento * Time.fixedDeltaTime;
+            //el viento la acelera de lado mientras cae (media unidad por segundo al cuadrado por punto de fuerza)
+            mRigidbody.velocity = mRigidbody.velocity + mDireccionViento * viento * 0.5f * Time.fixedDeltaTime;
         }
         else
         {

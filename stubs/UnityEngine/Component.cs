@@ -11,17 +11,13 @@ namespace UnityEngine
         public GameObject gameObject => mGameObject;
         public Transform transform => mGameObject.transform;
         public override string name { get => mGameObject.name; set => mGameObject.name = value; }
-        public string tag { get => mGameObject.tag; set => mGameObject.tag = value; }
         public bool CompareTag(string t) => mGameObject.tag == t;
 
         public T GetComponent<T>() => mGameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => mGameObject.GetComponent(type);
-        public T[] GetComponents<T>() => mGameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => mGameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => mGameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => mGameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => mGameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => mGameObject.GetComponentInParent<T>();
 
         public void SendMessage(string methodName) => mGameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => mGameObject.SendMessage(methodName, value);
@@ -60,19 +56,9 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine(this, routine, null);
+            var co = new Coroutine(this, routine);
             EngineLoop.sCoroutines.Add(co);
             co.Step();
-            return co;
-        }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = EngineLoop.FindMethod(GetType(), methodName, value != null);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)m.Invoke(this, value != null ? new[] { value } : null);
-            Coroutine co = StartCoroutine(routine);
-            if (co != null) co.mMethodName = methodName;
             return co;
         }
         public void StopCoroutine(IEnumerator routine)
@@ -83,10 +69,6 @@ namespace UnityEngine
         {
             if (routine != null && routine.mOwner == this) routine.mDone = true;
         }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in EngineLoop.sCoroutines) if (co.mOwner == this && co.mMethodName == methodName) co.mDone = true;
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in EngineLoop.sCoroutines) if (co.mOwner == this) co.mDone = true;
@@ -94,13 +76,6 @@ namespace UnityEngine
 
         /// <summary>Calls the method of that name after time seconds of scaled time.</summary>
         public void Invoke(string methodName, float time) => EngineLoop.sInvokes.Add(new EngineLoop.PendingInvoke(this, methodName, Time.time + time, -1));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            EngineLoop.sInvokes.Add(new EngineLoop.PendingInvoke(this, methodName, Time.time + time, repeatRate));
-        public void CancelInvoke() => EngineLoop.sInvokes.RemoveAll(i => i.mOwner == this);
         public void CancelInvoke(string methodName) => EngineLoop.sInvokes.RemoveAll(i => i.mOwner == this && i.mMethod == methodName);
-        public bool IsInvoking(string methodName) => EngineLoop.sInvokes.Exists(i => i.mOwner == this && i.mMethod == methodName);
-        public bool IsInvoking() => EngineLoop.sInvokes.Exists(i => i.mOwner == this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -296,8 +296,6 @@ namespace UnityEngine
         public static float fixedTime => sFixedTime;
         public static float unscaledTime => sUnscaledTime;
         public static float unscaledDeltaTime => EngineLoop.FrameTime;
-        public static float realtimeSinceStartup => sUnscaledTime;
-        public static float timeSinceLevelLoad => sTime;
         public static int frameCount { get; private set; }
 
         internal static void ResetClock()
@@ -349,14 +347,12 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour mOwner;
         internal readonly IEnumerator mRoutine;
-        internal string mMethodName;
         internal object mWait;
         internal float mUntil;
         internal int mStamp;
         internal bool mDone;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
-        { mOwner = owner; mRoutine = routine; mMethodName = methodName; }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { mOwner = owner; mRoutine = routine; }
 
         internal bool Ready()
         {

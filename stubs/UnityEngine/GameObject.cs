@@ -45,6 +45,20 @@ namespace UnityEngine
             EngineLoop.Refresh(this);
         }
 
+        /// <summary>The first active scene object with that name (or whose path ends with that "A/B" path).</summary>
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in EngineLoop.SceneObjects(false))
+            {
+                Transform t = go.transform; bool match = true;
+                string[] parts = name.Split('/');
+                for (int i = parts.Length - 1; i >= 0 && match; i--, t = t?.parent)
+                    match = t != null && t.name == parts[i];
+                if (match) return go;
+            }
+            return null;
+        }
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -73,17 +87,6 @@ namespace UnityEngine
         {
             foreach (Component c in mComponents) if (c is T t) return t;
             return default;
-        }
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in mComponents) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in mComponents) if (c is T t) list.Add(t);
-            return list.ToArray();
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)

@@ -13,17 +13,14 @@ namespace UnityEngine
         public bool useGravity = true;
         public float mass = 1f;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public CollisionDetectionMode collisionDetectionMode;
         [NonSerialized] internal Vector3 mAcceleration;      // from Force/Acceleration, applied at the next step
         [NonSerialized] internal Vector3? mMoveTo;
-        [NonSerialized] internal Quaternion? mRotateTo;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         /// <summary>Moves the body to the position at the next physics step.</summary>
         public void MovePosition(Vector3 p) { mMoveTo = p; }
-        public void MoveRotation(Quaternion r) { mRotateTo = r; }
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
@@ -46,7 +43,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
         internal virtual bool WorldBox(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; return false; }
     }
@@ -117,7 +113,7 @@ namespace UnityEngine
             var list = new List<Box>();
             foreach (GameObject go in EngineLoop.SceneObjects(false))
                 foreach (Component comp in go.mComponents)
-                    if (comp is Collider c && c.enabled && !c.isTrigger && !c.mDestroyed && c.WorldBox(out var min, out var max))
+                    if (comp is Collider c && c.enabled && !c.mDestroyed && c.WorldBox(out var min, out var max))
                         list.Add(new Box { c = c, rb = c.attachedRigidbody, min = min, max = max });
             return list;
         }
@@ -135,7 +131,6 @@ namespace UnityEngine
             foreach (Rigidbody rb in bodies)
             {
                 if (rb.mMoveTo.HasValue) { rb.transform.position = rb.mMoveTo.Value; rb.mMoveTo = null; }
-                if (rb.mRotateTo.HasValue) { rb.transform.rotation = rb.mRotateTo.Value; rb.mRotateTo = null; }
             }
             var moving = bodies.FindAll(rb => rb.Simulated);
             var moved = new Dictionary<Rigidbody, Vector3>();
@@ -149,7 +144,7 @@ namespace UnityEngine
             foreach (Rigidbody rb in bodies) rb.mAcceleration = Vector3.zero;
 
             List<Box> boxes = Boxes();
-            Vector3 down = gravity.sqrMagnitude > 0 ? gravity.normalized : Vector3.down;
+            Vector3 down = gravity.normalized;
             moving.Sort((a, b) => Vector3.Dot(b.transform.position, down).CompareTo(Vector3.Dot(a.transform.position, down)));
             var touching = new HashSet<(Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();

@@ -18,7 +18,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => mLocalPosition; set => mLocalPosition = value; }
         public Quaternion localRotation { get => mLocalRotation; set => mLocalRotation = value; }
         public Vector3 localScale { get => mLocalScale; set => mLocalScale = value; }
-        public Vector3 localEulerAngles { get => mLocalRotation.eulerAngles; set => mLocalRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -59,18 +58,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * Quaternion.Euler(eulers);
             else rotation = Quaternion.Euler(eulers) * rotation;
         }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition)
-        {
-            if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
-        }
-        public void Translate(Vector3 translation) => position += rotation * translation;
 
         // ---- hierarchy ----
         public Transform parent { get => mParent; set => SetParent(value, true); }
@@ -78,26 +65,6 @@ namespace UnityEngine
         public int childCount => mChildren.Count;
         public Transform GetChild(int index) => mChildren[index];
         public IEnumerator GetEnumerator() => mChildren.ToArray().GetEnumerator();
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                t = t.mChildren.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
-        public void SetSiblingIndex(int index)
-        {
-            if (mParent == null) return;
-            mParent.mChildren.Remove(this);
-            mParent.mChildren.Insert(Math.Min(Math.Max(index, 0), mParent.mChildren.Count), this);
-        }
-        public int GetSiblingIndex() => mParent == null ? 0 : mParent.mChildren.IndexOf(this);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) => SetParent(p, true);
         /// <summary>Moves under p (null: to the scene root); keeps the world pose unless worldPositionStays is false.</summary>
