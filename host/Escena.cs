@@ -107,7 +107,7 @@ public static class Escena
         g.mPlano = Obj("mPlano", g.mParteMovil).transform;
         g.mEfectoGuia = Obj("mEfectoGuia", g.mPosInicio, default, false).AddComponent<ParticleSystem>();
         g.mControlVoladores = Obj("mControlVoladores", g).AddComponent<ControlVoladores>();
-        var vehiculo = Obj("VehiculoAereo", g.mControlVoladores, new Vector3(-6, suelo + 10f, 8)).AddComponent<VehiculoAereo>();
+        var vehiculo = Obj("VehiculoAereo", g.mControlVoladores, new Vector3(-6, suelo + 10f, 8), false).AddComponent<VehiculoAereo>();
         vehiculo.mAnimator = Animador(vehiculo.gameObject, ("Mover", 20f, "Mover"));
         vehiculo.mSonidos = new[] { Fuente("Helicoptero", vehiculo, Clip("Helicoptero", 10f)) };
         vehiculo.mTiempo = 20f;

@@ -24,9 +24,16 @@ public class ControlVoladores : MonoBehaviour
         mAlturaObjetivo = mAlturaInicial;
     }
 
+    /// <summary>
+    /// Los vehiculos salen a volar con la primera pieza, cuando el juego ya esta iniciado (sonidos incluidos).
+    /// </summary>
     public void setAltura(int pisos)
     {
         mAlturaObjetivo = mAlturaInicial + pisos * mAlturaPiso;
+        foreach (Transform vehiculo in transform)
+        {
+            vehiculo.gameObject.SetActive(true);
+        }
     }
 
     void Update()
