@@ -34,39 +34,49 @@ public sealed class Juego
 
     public string Ver() => Hacer("show");
 
-    /// <summary>The text a visible object shows on screen ("name: text" in show), or null.</summary>
-    public string Texto(string nombre)
+    /// <summary>The text a visible object shows on screen ("name: text" in show), in panel if given; or null.</summary>
+    public string Texto(string nombre, string panel = null)
     {
+        string visto = null;
         foreach (string l in Ver().Split('\n'))
-            if (l.StartsWith("  " + nombre + ": ")) return l.Substring(nombre.Length + 4);
+        {
+            if (l.StartsWith("== ")) visto = l.Substring(3);
+            else if ((panel == null || visto == panel) && l.StartsWith("  " + nombre + ": ")) return l.Substring(nombre.Length + 4);
+        }
         return null;
     }
 
+    /// <summary>The message dialog's text.</summary>
+    public string Mensaje() => Texto("mTextTitle", "mUIPanelMensajeError");
+
     /// <summary>The player watches the hanging piece and taps when it will be over the tower's top (within margen).</summary>
-    public void SoltarSobreLaTorre(float margen = 0.04f, float desfase = 0)
+    public void SoltarSobreLaTorre(float margen = 0.03f, float desfase = 0)
     {
-        float xAntes = float.NaN;
-        long pasoAntes = 0;
+        // At 30 frames a second and 50 physics steps, three frames always hold five steps of the crane (one or two each).
+        var xs = new System.Collections.Generic.List<float>();
         for (int i = 0; i < 3000; i++)
         {
             Edificio e = Grua.sInstance.GetCurrentEdificio();
             var torre = TowerManager.sInstance.mListEdificios;
-            // physics steps run so far, and by the time the tap's release is read (two frames on)
-            long paso = (long)Math.Floor(Time.time / Time.fixedDeltaTime + 1e-3);
-            long pasoSuelta = (long)Math.Floor((Time.time + 2 * EngineLoop.FrameTime * Time.timeScale) / Time.fixedDeltaTime + 1e-3);
             if (Grua.sInstance.mEstado == GruaStatus.EnGrua && e != null)
             {
-                float x = e.transform.position.x, ritmo = paso > pasoAntes ? (x - xAntes) / (paso - pasoAntes) : float.NaN;
-                float prevista = Grua.sInstance.mIsPrimeraPieza ? x : x + ritmo * (pasoSuelta - paso);
-                if (torre.Count == 0 || !float.IsNaN(prevista) && Math.Abs(prevista - torre[^1].transform.position.x - desfase) < margen)
+                float x = e.transform.position.x, prevista = float.NaN;
+                xs.Add(x);
+                if (Grua.sInstance.mIsPrimeraPieza) prevista = x;
+                else if (xs.Count >= 4)
+                {
+                    float paso = (x - xs[^4]) / 5;
+                    // the tap's release is read two frames on: the five steps of three frames, less the last frame's
+                    prevista = x + paso * (5 - (float)Math.Round((x - xs[^2]) / paso));
+                }
+                if (torre.Count == 0 || Math.Abs(prevista - torre[^1].transform.position.x - desfase) < margen)
                 {
                     Hacer("tap");
                     EngineLoop.Wait(2.5f);
                     return;
                 }
-                xAntes = x;
-                pasoAntes = paso;
             }
+            else xs.Clear();
             EngineLoop.Frame();
         }
         throw new Exception("the piece never came over the tower");
@@ -101,9 +111,11 @@ public sealed class Juego
         return carpeta;
     }
 
-    /// <summary>A game past its first run (language chosen), with these coins and levels passed.</summary>
-    public static string Jugador(int monedas = 0, int nivelesSuperados = 0) => CarpetaCon(() =>
+    /// <summary>A game past its first run (language chosen), with these coins and levels passed; its achievement
+    /// counters away from their milestones unless contadores is false.</summary>
+    public static string Jugador(int monedas = 0, int nivelesSuperados = 0, bool contadores = true) => CarpetaCon(() =>
     {
+        if (contadores) PlayerPrefs.SetString("ExtraRecompensas", "{\"pf\":\"2\",\"al\":\"2\",\"pu\":\"2\"}");
         PlayerPrefs.SetString("UserInternalID", "jugador" + Guid.NewGuid().ToString("N").Substring(0, 8));
         PlayerPrefs.SetInt("Monedas", monedas);
         PlayerPrefs.SetString("Idioma", "es");
@@ -121,22 +133,23 @@ public sealed class Juego
         TextWriter antes = Console.Error;
         StringWriter errores = new StringWriter();
         Console.SetError(errores);
-        try { Hacer(lineas); }
+        string salida;
+        try { salida = Hacer(lineas); }
         finally { Console.SetError(antes); }
-        return errores.ToString();
+        return salida + errores;
     }
 
-    /// <summary>N for "click boton N": the first such button shown after the line that has texto (a list row's own button).</summary>
-    public int BotonTras(string texto, string boton)
+    /// <summary>N for "click boton N": the list row's own button, shown after the row's line with texto (or the last before it).</summary>
+    public int BotonTras(string texto, string boton, bool antes = false)
     {
         int n = 0;
         bool visto = false;
         foreach (string l in Ver().Split('\n'))
         {
-            if (l.Contains(texto)) visto = true;
+            if (l.Contains(texto)) { if (antes && n > 0) return n; visto = true; }
             if (l.StartsWith("  [" + boton + "]")) { n++; if (visto) return n; }
         }
-        throw new Exception("no button " + boton + " after " + texto);
+        throw new Exception("no button " + boton + " by " + texto);
     }
 
     public static int PuertoLibre()

@@ -45,11 +45,11 @@ public class TrabajosOffline
         j.SoltarSobreLaTorre();
         Assert.Equal("1", j.Texto("mTextPuntuacion"));
         Assert.Equal(tm.SeleccionarTipoEdificio(1, 8, 20, 0), Grua.sInstance.GetCurrentEdificio().mTipo);
-        for (int i = 0; i < 3; i++) j.SoltarSobreLaTorre();
-        Assert.Equal("4", j.Texto("mTextPuntuacion"));
-        Assert.Equal(3, tm.mPerfectos);
-        Assert.Equal(1 + 2 + 3 + 4, tm.mPuntuacion);
-        Assert.Equal(tm.SeleccionarTipoEdificio(4, 8, 20, 3), Grua.sInstance.GetCurrentEdificio().mTipo);
+        for (int i = 0; i < 5; i++) j.SoltarSobreLaTorre();
+        Assert.Equal("6", j.Texto("mTextPuntuacion"));
+        Assert.Equal(5, tm.mPerfectos);
+        Assert.Equal(1 + 2 + 3 + 4 + 5 + 6, tm.mPuntuacion);
+        Assert.Equal(tm.SeleccionarTipoEdificio(6, 8, 20, 5), Grua.sInstance.GetCurrentEdificio().mTipo);
         Assert.True(Camera.main.transform.position.y > camara + 2);
         Assert.Equal(columnas + 1, Grua.sInstance.mPartePadreColumnas.transform.childCount);
         Assert.NotEqual("00:00", j.Texto("mTextTiempo"));
@@ -78,14 +78,14 @@ public class TrabajosOffline
     [Fact]
     public void J4_FallarOfreceReintentoPorMonedasQueDoblaPorVideoOSaltarYElTiempoTambienAcaba()
     {
-        var j = new Juego(Juego.Jugador(monedas: 50, nivelesSuperados: 1));
+        var j = new Juego(Juego.Jugador(monedas: 70, nivelesSuperados: 1));
         j.Hacer("click mButtonJugar", "wait 2");
         j.SoltarSobreLaTorre(0.5f);
         j.SoltarFuera();
         Assert.Equal(T("REINTENTAR"), j.Texto("mTextTitulo"));
         Assert.Equal("10", j.Texto("mTextButtonMonedasCantidad"));
         j.Hacer("click mButtonMonedas", "wait 1");
-        Assert.Equal("40", j.Texto("mTextMoney"));
+        Assert.Equal("60", j.Texto("mTextMoney"));
         Assert.DoesNotContain("mUIGameOver", j.Ver());
         Assert.Equal(1, TowerManager.sInstance.mAltura);
         j.SoltarFuera();
@@ -93,9 +93,12 @@ public class TrabajosOffline
         j.Hacer("click mButtonVideo", "wait 1");
         Assert.True(TowerManager.sInstance.mJugandoPartida);
         j.SoltarFuera();
-        string dialogo = j.Ver();
-        Assert.DoesNotContain("[mButtonVideo]", dialogo);
-        Assert.Contains("[mButtonSkip]", dialogo);
+        Assert.DoesNotContain("[mButtonVideo]", j.Ver());
+        Assert.Equal("20", j.Texto("mTextButtonMonedasCantidad"));
+        j.Hacer("click mButtonMonedas", "wait 1");
+        j.SoltarFuera();
+        Assert.Equal("40", j.Texto("mTextButtonMonedasCantidad"));
+        Assert.Equal("40", j.Texto("mTextMoney"));
         j.Hacer("click mButtonSkip", "wait 1");
         Assert.Contains("== mUIPanelInicio", j.Ver());
 
@@ -130,7 +133,7 @@ public class TrabajosOffline
         float giro = tm.mListEdificios[1].transform.localRotation.eulerAngles.z;
         Assert.True(Math.Min(giro, 360 - giro) < 1, "the tower was not straightened");
         j.Hacer("wait 1", "click mButtonPowerup1", "wait 1");
-        Assert.Equal(T("NO_MONEDAS"), j.Texto("mTextTitle"));
+        Assert.Equal(T("NO_MONEDAS"), j.Mensaje());
         j.Hacer("click mButtonCancel", "wait 1");
         Assert.Contains("== mUIMonedasExtra", j.Ver());
         Assert.Equal(2, tm.mAltura);
@@ -199,7 +202,7 @@ public class TrabajosOffline
         Assert.True(TowerManager.sInstance.mJugandoPartida);
         j.Hacer("click mButtonPausa", "wait 1", "click mButtonReiniciar", "wait 2");
         Assert.Equal(0, TowerManager.sInstance.mAltura);
-        Assert.Equal("0", j.Texto("mTextPuntuacion"));
+        Assert.Empty(TowerManager.sInstance.mListEdificios);
         j.Hacer("click mButtonPausa", "wait 1", "click mButtonCamara", "wait 1", "click mButtonRotativa", "wait 1");
         Assert.True(CameraController.sInstance.mCameraRotativa.enabled);
         Assert.True(TowerManager.sInstance.mJugandoPartida);
@@ -257,8 +260,8 @@ public class TrabajosOffline
         var j = new Juego(carpeta, s.Url);
         j.Hacer("click mButtonOpciones", "wait 1", "click mButtonFeedback", "wait 1");
         Assert.Contains("mTextRecompensa", j.Ver());
-        j.Hacer("click mPuntuacionEstrella4", "type mInputComentario bien", "click mButtonEnviar", "wait 1");
-        Assert.Equal(T("FEEBACK_ESCRIBE_ALGO"), j.Texto("mTextTitle"));
+        j.Hacer("click mPuntuacionEstrella4", "type mInputComentario mal", "click mButtonEnviar", "wait 1");
+        Assert.Equal(T("FEEBACK_ESCRIBE_ALGO"), j.Mensaje());
         Assert.Empty(s.Estado.Feedback);
         j.Hacer("click mButtonClose", "wait 1", "type mInputComentario Muy buen juego", "click mButtonEnviar", "wait 1");
         var form = Assert.Single(s.Estado.Feedback);
@@ -287,7 +290,7 @@ public class TrabajosOffline
 
         Purchaser.sInstance.BuyPack1();
         j.Hacer("wait 1");
-        Assert.Equal(T("ERROR_COMPRA"), j.Texto("mTextTitle"));
+        Assert.Equal(T("ERROR_COMPRA"), j.Mensaje());
         Assert.Equal(80, UserManager.mMonedas);
         StandInStore.NextPurchaseSucceeds = true;
         Purchaser.sInstance.BuyPack2();
@@ -302,7 +305,7 @@ public class TrabajosOffline
     {
         PlayGamesPlatform.ReportedAchievements.Clear();
         PlayGamesPlatform.ReportedScores.Clear();
-        var j = new Juego(Juego.Jugador(nivelesSuperados: 1));
+        var j = new Juego(Juego.Jugador(nivelesSuperados: 1, contadores: false));
         j.Hacer("click mButtonJugar", "wait 2");
         j.SoltarSobreLaTorre(0.5f);
         j.SoltarSobreLaTorre();

@@ -48,14 +48,14 @@ public class TrabajosOnline
         Rival(s, "rival0001", "Rival");
         var j = new Juego(Juego.Jugador());
         j.Hacer("click mButtonMultiplayer", "wait 1", "type mTextNombre Ana", "click mButtonOK", "wait 1");
-        Assert.Equal(T("ERROR_NOMBRE_NO_VALIDO"), j.Texto("mTextTitle"));
+        Assert.Equal(T("ERROR_NOMBRE_NO_VALIDO"), j.Mensaje());
         j.Hacer("click mButtonClose", "wait 1", "type mTextNombre Jugadora", "click mButtonOK", "wait 1");
-        Assert.Equal(T("ERROR_SERVER"), j.Texto("mTextTitle"));
+        Assert.Equal(T("ERROR_SERVER"), j.Mensaje());
         Assert.DoesNotContain("== mUIPanelCargando", j.Ver());
 
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", s.Url);
         j.Hacer("click mButtonClose", "wait 1", "type mTextNombre rival", "click mButtonOK", "wait 1");
-        Assert.Equal(T("ERROR_NOMBRE_YA_EN_USO"), j.Texto("mTextTitle"));
+        Assert.Equal(T("ERROR_NOMBRE_YA_EN_USO"), j.Mensaje());
         j.Hacer("click mButtonClose", "wait 1", "type mTextNombre Jugadora", "click mButtonOK", "wait 2");
         Assert.Equal("Jugadora", UserManager.mNombreOnline);
         Assert.Contains("== mUIMultiplayer", j.Ver());
@@ -71,7 +71,7 @@ public class TrabajosOnline
         Rival(s, "rival0001", "Rival");
         var j = Registrado(s, "Ana");
         j.Hacer("click mButtonMultiplayer", "wait 1", "click mButtonBuscarPartida", "wait 1");
-        Assert.Equal(T("NO_HAY_PARTIDAS"), j.Texto("mTextTitle"));
+        Assert.Equal(T("NO_HAY_PARTIDAS"), j.Mensaje());
         s.Pedir("crearPartida", "{\"id\":\"rival0001\",\"max\":\"2\",\"nom\":\"Reto\",\"p\":\"1\",\"tip\":\"0\",\"lim\":\"0\"}");
         j.Hacer("click mButtonClose", "wait 1", "click mButtonBuscarPartida", "wait 2");
         Assert.Contains("== mUIMultiplayerIndividual", j.Ver());
@@ -85,7 +85,7 @@ public class TrabajosOnline
         Assert.Equal(T("NO_HAY_PARTIDAS"), j.Texto("mTextErrores"));
 
         j.Hacer("click mButtonNuevaPartida", "wait 1", "type mInputNombre ab", "click mButtonCrear", "wait 1");
-        Assert.Equal(T("NOMBRE_NO_VALIDO"), j.Texto("mTextTitle"));
+        Assert.Equal(T("NOMBRE_NO_VALIDO"), j.Mensaje());
         j.Hacer("click mButtonClose", "wait 1", "type mInputNombre Torre de Ana", "click mButtonCrear", "wait 2");
         Assert.Equal("Torre de Ana", j.Texto("mTextTitulo"));
         Assert.Contains("[mButtonInvitarAmigos]", j.Ver());
@@ -106,30 +106,32 @@ public class TrabajosOnline
         string key = Partida(s, "Mi torre", "idana01", "rival0001");
         Partida(s, "Antigua", "idana01", "otro00001");
         j.Hacer("click mButtonMultiplayer", "wait 2");
-        j.Hacer("click mButton " + j.BotonTras("mTextNombre: Mi torre", "mButton"), "wait 2");
+        j.Hacer("click mButton " + j.BotonTras("mTextNombre: Mi torre", "mButton", true), "wait 2");
         Assert.Equal("Mi torre", j.Texto("mTextTitulo"));
 
         j.Hacer("click mButton " + j.BotonTras("mTextNombre: Rival", "mButton"), "wait 1");
-        Assert.Equal("Rival", j.Texto("mTextTitulo"));
+        Assert.Equal("Rival", j.Texto("mTextTitulo", "mUIPanelInfoUsuario"));
         j.Hacer("click mButtonAceptar", "wait 1");
         Assert.Contains("Ana -> rival0001 @ " + key, s.Estado.Toques);
 
-        j.Hacer("click mButtonVolver", "wait 1", "click mButtonInvitarAmigos", "wait 1");
+        Assert.DoesNotContain("[mButtonAceptar]", j.Ver());
+        j.Hacer("click mUIPanelInfoUsuario/mButtonVolver", "wait 1", "click mButtonInvitarAmigos", "wait 1");
         string compartido = j.HacerViendoErrores("click mButtonCompartir", "wait 1");
         Assert.Contains(IdiomaManager.GetString("URL_COMPARTIR_RSS") + "?" + key, compartido);
         j.Hacer("click mButtonRecientes", "wait 1");
         Assert.DoesNotContain("Rival", j.Ver());
-        j.Hacer("click mButton " + j.BotonTras("Otro", "mButton"), "wait 2");
-        Assert.Equal(T("INVITACION_PARTIDA_OK"), j.Texto("mTextTitle"));
+        j.Hacer("click mButton " + j.BotonTras("mText: Otro", "mButton", true), "wait 2");
+        Assert.Equal(T("INVITACION_PARTIDA_OK"), j.Mensaje());
         Assert.Equal("Otro", Fila(s, key, "otro00001")["n"].ToString());
     }
 
     /// <summary>The player opens the match, plays the round (two floors, then a miss) and skips: the score goes to the server.</summary>
     static void JugarRonda(Juego j, string partida, int pisos)
     {
-        j.Hacer("click mButtonMultiplayer", "wait 2", "click mButton " + j.BotonTras("mTextNombre: " + partida, "mButton"), "wait 2");
+        j.Hacer("click mButtonMultiplayer", "wait 2");
+        j.Hacer("click mButton " + j.BotonTras("mTextNombre: " + partida, "mButton", true), "wait 2");
         j.Hacer("click mButton " + j.BotonTras("mTextNombre: Ana", "mButton"), "wait 1");
-        Assert.Equal(T("JUGAR_RONDA"), j.Texto("mTextButtonAceptar"));
+        Assert.Contains("[mButtonAceptar] " + T("JUGAR_RONDA"), j.Ver());
         j.Hacer("click mButtonAceptar", "wait 3");
         Assert.True(TowerManager.sInstance.mIsPartidaOnline);
         for (int i = 0; i < pisos; i++) j.SoltarSobreLaTorre(0.5f);

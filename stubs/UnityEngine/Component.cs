@@ -19,10 +19,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => mGameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => mGameObject.GetComponentsInChildren<T>(includeInactive);
 
-        public void SendMessage(string methodName) => mGameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => mGameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => mGameObject.SendMessage(methodName, value, options);
-
         /// <summary>Per-frame work of engine components (Animator, AudioSource, ParticleSystem...), run by the loop after LateUpdate.</summary>
         internal virtual void EngineUpdate() { }
     }

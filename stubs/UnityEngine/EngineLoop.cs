@@ -15,7 +15,7 @@ namespace UnityEngine
         internal static List<GameObject> SceneRoots = new List<GameObject>();
         internal static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> sInvokes = new List<PendingInvoke>();
-        static readonly List<(Object obj, float time)> sDestroys = new List<(Object, float)>();
+        static readonly List<Object> sDestroys = new List<Object>();
         static bool sBuilding;
         internal static int sStamp;          // grows at every phase; a coroutine resumes in a phase begun after it yielded
 
@@ -232,16 +232,16 @@ namespace UnityEngine
         }
 
         // ---- destruction ----
-        internal static void DestroyLater(Object obj, float delay)
+        internal static void DestroyLater(Object obj)
         {
-            if (obj is null || obj.mDestroyed) return;
-            sDestroys.Add((obj, Time.time + delay));
+            if (!(obj is null) && !obj.mDestroyed) sDestroys.Add(obj);
         }
 
         static void RunDestroys()
         {
-            foreach (var d in sDestroys.ToArray())
-                if (d.time <= Time.time) { sDestroys.Remove(d); DestroyNow(d.obj); }
+            Object[] due = sDestroys.ToArray();
+            sDestroys.Clear();
+            foreach (Object obj in due) DestroyNow(obj);
         }
 
         /// <summary>OnDisable and OnDestroy reach the scripts, then the object (and all below) is gone.</summary>
@@ -287,14 +287,18 @@ namespace UnityEngine
 
     public static class Time
     {
-        static float sTime, sFixedTime, sUnscaledTime, sDeltaTime;
+        // The clock is kept in double so that thousands of frames add up without drift.
+        static double sTime, sFixedTime, sUnscaledTime;
+        static float sDeltaTime;
         static bool sInFixedStep;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        public static float time => sInFixedStep ? sFixedTime : sTime;
+        public static float time => (float)exactTime;
+        internal static double exactTime => sInFixedStep ? sFixedTime : sTime;
         public static float deltaTime => sInFixedStep ? fixedDeltaTime : sDeltaTime;
-        public static float fixedTime => sFixedTime;
-        public static float unscaledTime => sUnscaledTime;
+        public static float fixedTime => (float)sFixedTime;
+        public static float unscaledTime => (float)sUnscaledTime;
+        internal static double exactUnscaledTime => sUnscaledTime;
         public static float unscaledDeltaTime => EngineLoop.FrameTime;
         public static int frameCount { get; private set; }
 
@@ -337,9 +341,9 @@ namespace UnityEngine
     }
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        readonly float mUntil;
-        public WaitForSecondsRealtime(float time) { mUntil = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < mUntil - 1e-5f;
+        readonly double mUntil;
+        public WaitForSecondsRealtime(float time) { mUntil = Time.exactUnscaledTime + time; }
+        public override bool keepWaiting => Time.exactUnscaledTime < mUntil - 1e-5;
     }
 
     /// <summary>A running coroutine; the loop resumes it when what it yielded is done.</summary>
@@ -348,7 +352,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour mOwner;
         internal readonly IEnumerator mRoutine;
         internal object mWait;
-        internal float mUntil;
+        internal double mUntil;
         internal int mStamp;
         internal bool mDone;
 
@@ -359,7 +363,7 @@ namespace UnityEngine
             switch (mWait)
             {
                 case WaitForEndOfFrame _: case WaitForFixedUpdate _: return false;
-                case WaitForSeconds _: return Time.time >= mUntil - 1e-5f;
+                case WaitForSeconds _: return Time.exactTime >= mUntil - 1e-5;
                 case Coroutine inner: return inner.mDone;
                 case CustomYieldInstruction custom: return !custom.keepWaiting;
                 default: return true;
@@ -377,7 +381,7 @@ namespace UnityEngine
             if (mDone) return;
             mWait = mRoutine.Current;
             mStamp = EngineLoop.sStamp;
-            if (mWait is WaitForSeconds w) mUntil = Time.time + w.mSeconds;
+            if (mWait is WaitForSeconds w) mUntil = Time.exactTime + w.mSeconds;
             else if (mWait is IEnumerator nested && !(mWait is CustomYieldInstruction))
                 mWait = mOwner.StartCoroutine(nested) ?? (object)null;
         }

@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform), true) { }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, Type transformType, bool enterScene)
         {
@@ -59,15 +55,15 @@ namespace UnityEngine
             return null;
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        /// <summary>A new component; in the scene, on an active object, a script gets Awake and OnEnable at once.</summary>
+        public T AddComponent<T>() where T : Component
         {
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Activator.CreateInstance(typeof(T), true);
             c.mGameObject = this;
-            if (c is Transform t) { ReplaceTransform(t); return t; }
+            if (c is Transform t) { ReplaceTransform(t); return (T)c; }
             mComponents.Add(c);
             if (c is MonoBehaviour mb) EngineLoop.Refresh(this, mb);
-            return c;
+            return (T)c;
         }
 
         /// <summary>A RectTransform (or other Transform kind) takes the place of the plain Transform.</summary>
@@ -118,17 +114,13 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the method of that name (any access level) on every script of this object.</summary>
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName)
         {
             bool received = false;
             foreach (Component c in mComponents.ToArray())
                 if (c is MonoBehaviour mb && !mb.mDestroyed)
-                    received |= EngineLoop.Message(mb, methodName, value, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                    received |= EngineLoop.Message(mb, methodName, null, true);
+            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 }

@@ -25,9 +25,8 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        /// <summary>Destroys the object at the end of the current frame (or after t seconds).</summary>
-        public static void Destroy(Object obj) => EngineLoop.DestroyLater(obj, 0);
-        public static void Destroy(Object obj, float t) => EngineLoop.DestroyLater(obj, t);
+        /// <summary>Destroys the object at the end of the current frame.</summary>
+        public static void Destroy(Object obj) => EngineLoop.DestroyLater(obj);
         public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
         /// <summary>The game has one scene that is never unloaded, so every object already survives.</summary>
         public static void DontDestroyOnLoad(Object target) { }
@@ -50,37 +49,20 @@ namespace UnityEngine
         }
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original) => Copy(original, null, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Copy(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Copy(original, null, false, default, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Copy(original, parent, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Copy(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Copy(original, parent, true, position, rotation);
-
-        static Object Copy(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+        /// <summary>A copy in the scene (root, same pose) of the object's whole hierarchy; the copy of an active
+        /// object gets Awake and OnEnable now and Start before its first Update.</summary>
+        public static T Instantiate<T>(T original) where T : Object
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcRoot == null)
-            {
-                // An asset (material, sprite, clip...): a plain copy of its fields.
-                var map1 = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                var asset = (Object)CloneMethod.Invoke(original, null);
-                map1[original] = asset;
-                CopyFields(original, asset, map1);
-                asset.mName = original.name + "(Clone)";
-                return asset;
-            }
+            GameObject srcRoot = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneTree(srcRoot, null, map);
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
             root.mName = srcRoot.name + "(Clone)";
-            if (parent != null) root.transform.SetParentInternal(parent, false);
-            else EngineLoop.AddRoot(root);
-            if (placed) { root.transform.position = position; root.transform.rotation = rotation; }
+            EngineLoop.AddRoot(root);
             EngineLoop.Refresh(root);
-            return original is GameObject ? root : (Object)map[original];
+            return (T)(original is GameObject ? root : map[original]);
         }
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
@@ -186,7 +168,6 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 }

@@ -70,20 +70,15 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
+        /// <summary>The other side: its rigidbody's object, or the collider's own if it has none.</summary>
+        public GameObject gameObject => collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject;
         public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct LayerMask
@@ -100,7 +95,6 @@ namespace UnityEngine
         public static float defaultContactOffset = 0.01f;
         const float TouchGap = 1e-3f;
         const float Friction = 0.6f;
-        public const int DefaultRaycastLayers = ~4;
 
         static HashSet<(Collider, Collider)> sTouching = new HashSet<(Collider, Collider)>();
 
@@ -239,10 +233,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.mDestroyed) EngineLoop.Message(mb, "OnCollisionEnter", collision, true);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>
-            Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) =>
-            Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
         /// <summary>The nearest collider box on the ray within maxDistance, among the layers in layerMask.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -253,21 +243,19 @@ namespace UnityEngine
             foreach (Box b in Boxes())
             {
                 if ((layerMask & (1 << b.c.gameObject.layer)) == 0) continue;
-                float tMin = 0, tMax = best; int hitAxis = -1;
+                float tMin = 0, tMax = best;
                 bool miss = false;
                 for (int k = 0; k < 3 && !miss; k++)
                 {
                     if (Math.Abs(d[k]) < 1e-8f) { if (origin[k] < b.min[k] || origin[k] > b.max[k]) miss = true; continue; }
                     float t1 = (b.min[k] - origin[k]) / d[k], t2 = (b.max[k] - origin[k]) / d[k];
                     if (t1 > t2) (t1, t2) = (t2, t1);
-                    if (t1 > tMin) { tMin = t1; hitAxis = k; }
+                    tMin = Math.Max(tMin, t1);
                     tMax = Math.Min(tMax, t2);
                     if (tMin > tMax) miss = true;
                 }
                 if (miss || tMin > best) continue;
-                Vector3 normal = Vector3.zero;
-                if (hitAxis >= 0) normal[hitAxis] = d[hitAxis] > 0 ? -1 : 1;
-                hitInfo = new RaycastHit { point = origin + d * tMin, normal = normal, distance = tMin, collider = b.c };
+                hitInfo = new RaycastHit { point = origin + d * tMin, collider = b.c };
                 best = tMin; found = true;
             }
             return found;
@@ -278,12 +266,11 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Component collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => new RaycastHit2D { point = origin };
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => default;
     }
 }
