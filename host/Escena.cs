@@ -175,19 +175,24 @@ public static class Escena
         var objetivo = Obj("VuforiaTarget3D", null, new Vector3(16f, -1f, -0.7f), false);
         var mapa = tm.transform.parent.gameObject;
         var udt = Obj("UserDefinedTargetBuilder").AddComponent<UDTEventHandler>();
-        udt.ImageTargetTemplate = objetivo.AddComponent<ImageTargetBehaviour>();
+        var imagen = udt.ImageTargetTemplate = objetivo.AddComponent<ImageTargetBehaviour>();
+        var vuforia = arCamara.AddComponent<VuforiaBehaviour>();
+        var ajustes = arCamara.AddComponent<CameraSettings>();
+        var apagado = objetivo.AddComponent<TurnOffBehaviour>();
+        var seguimiento = objetivo.AddComponent<CustomTrackableBehaviour>();
+        var hijo = Obj("VuforiaTargetHijo", objetivo);
         foreach (var ar in new[] { cc.mCameraRealidadAumentada, cc.mCameraRealidadAumentadaVirtual })
         {
-            ar.mARCamaraVuforia = Uno<VuforiaBehaviour>(arCamara);
-            ar.mCameraSettingsVuforia = Uno<CameraSettings>(arCamara);
+            ar.mARCamaraVuforia = vuforia;
+            ar.mCameraSettingsVuforia = ajustes;
             ar.mCameraVuforia = arCamara.GetComponent<Camera>();
             ar.mARAudioListener = arCamara.GetComponent<AudioListener>();
-            ar.mImageTargeBehaviurVuforia = Uno<ImageTargetBehaviour>(objetivo);
-            ar.mTurnOffBehaviourVuforia = ar.mTurnOffVuforiaTarget = Uno<TurnOffBehaviour>(objetivo);
-            ar.mTrackbleEventHandlerVuforia = Uno<CustomTrackableBehaviour>(objetivo);
+            ar.mImageTargeBehaviurVuforia = imagen;
+            ar.mTurnOffBehaviourVuforia = ar.mTurnOffVuforiaTarget = apagado;
+            ar.mTrackbleEventHandlerVuforia = seguimiento;
             ar.mUDTEventHandlerVuforia = udt;
             ar.mObjectVuforiaTarget = objetivo;
-            ar.mObjectVuforiaTargetHijo = objetivo.transform.childCount > 0 ? objetivo.transform.GetChild(0).gameObject : Obj("VuforiaTargetHijo", objetivo);
+            ar.mObjectVuforiaTargetHijo = hijo;
             ar.mObjectMapa = mapa;
         }
         cc.mCameraRealidadAumentadaVirtual.mDigitalEyewearBehaviourVuforia = arCamara.AddComponent<DigitalEyewearBehaviour>();
@@ -200,8 +205,6 @@ public static class Escena
         m.enabled = false;
         return m;
     }
-
-    static T Uno<T>(GameObject go) where T : Component => go.GetComponent<T>() ?? go.AddComponent<T>();
 
     static GameObject Camara(string nombre, object padre, bool activa)
     {

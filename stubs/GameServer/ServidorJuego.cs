@@ -18,7 +18,7 @@ namespace GameServer
     /// Replies are Base64 of {"s": true|false, "d": ...}; a match is answered as an object whose
     /// values are its player rows, in the shape ParserOnline reads.
     /// </summary>
-    public sealed class ServidorJuego : IDisposable
+    public sealed class ServidorJuego
     {
         class Jugador { public string Id, Nombre, Cloud, So, Token, Idioma, Extra; public int Monedas; }
 
@@ -70,8 +70,6 @@ namespace GameServer
             if (mListener != null) mListener.Close();
             mListener = null;
         }
-
-        public void Dispose() { Stop(); }
 
         void Escuchar(HttpListener listener)
         {

@@ -28,7 +28,6 @@ namespace Boomlagoon.JSON
 
         public static implicit operator JSONValue(string str) { return new JSONValue(str); }
         public static implicit operator JSONValue(double number) { return new JSONValue(number); }
-        public static implicit operator JSONValue(bool boolean) { return new JSONValue(boolean); }
         public static implicit operator JSONValue(JSONObject obj) { return new JSONValue(obj); }
         public static implicit operator JSONValue(JSONArray array) { return new JSONValue(array); }
 

@@ -1,21 +1,13 @@
 // Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api): a banner and an interstitial, shown as lines on standard error.
-// How an AdmobManager uses it:
-//   BannerView banner = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
-//   banner.LoadAd(new AdRequest.Builder().Build());  banner.Show();  banner.Hide();   // a loaded banner shows at once
-//   InterstitialAd ad = new InterstitialAd(adUnitId);  ad.LoadAd(new AdRequest.Builder().Build());  // loaded at once
-//   if (ad.IsLoaded()) ad.Show();   // Show uses the ad up: LoadAd again for the next one
 using System;
 
 namespace GoogleMobileAds.Api
 {
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class AdSize
     {
-        public static readonly AdSize SmartBanner = new AdSize(0, 50);
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-        public AdSize(int width, int height) { Width = width; Height = height; }
+        public static readonly AdSize SmartBanner = new AdSize();
     }
 
     public class AdRequest
@@ -33,7 +25,6 @@ namespace GoogleMobileAds.Api
         private readonly string mAdUnitId;
         private readonly AdPosition mPosition;
         private bool mLoaded;
-
         private bool mVisible;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { mAdUnitId = adUnitId; mPosition = position; }
@@ -63,6 +54,7 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId) { mAdUnitId = adUnitId; }
 
+        /// <summary>Loaded at once; Show uses the ad up, so the next one needs LoadAd again.</summary>
         public void LoadAd(AdRequest request) { mLoaded = true; }
 
         public bool IsLoaded() { return mLoaded; }

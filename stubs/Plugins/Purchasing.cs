@@ -1,26 +1,18 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), the in-app store: products are listed, every purchase fails unpaid.
-// How a Purchaser uses it:
-//   ConfigurationBuilder builder = ConfigurationBuilder.Instance();
-//   builder.AddProduct("pack1", ProductType.Consumable);              // one per coin pack
-//   UnityPurchasing.Initialize(this, builder);                         // this: an IStoreListener; OnInitialized(controller) comes at once
-//   controller.InitiatePurchase("pack1");                              // answers at once through the listener:
-//     OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined) - always, nobody pays here;
-//     ProcessPurchase(args) with args.purchasedProduct.definition.id   - only after a test set StandInStore.NextPurchaseSucceeds.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum ProductType { Consumable }
+    public enum InitializationFailureReason { }   // never reported: the store stand-in always initialises
+    public enum PurchaseFailureReason { ProductUnavailable, UserCancelled, PaymentDeclined }
+    public enum PurchaseProcessingResult { Complete }
 
     public class ProductDefinition
     {
         public readonly string id;
-        public readonly ProductType type;
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id) { this.id = id; }
     }
 
     public class Product
@@ -53,12 +45,13 @@ namespace UnityEngine.Purchasing
         internal readonly List<ProductDefinition> mProducts = new List<ProductDefinition>();
         private ConfigurationBuilder() { }
         public static ConfigurationBuilder Instance() { return new ConfigurationBuilder(); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { mProducts.Add(new ProductDefinition(id, type)); return this; }
+        public ConfigurationBuilder AddProduct(string id, ProductType type) { mProducts.Add(new ProductDefinition(id)); return this; }
     }
 
     public static class UnityPurchasing
     {
-        /// <summary>The store is reached at once: listener.OnInitialized with the products added to the builder.</summary>
+        /// <summary>The store is reached at once: listener.OnInitialized with the products added to the builder.
+        /// A purchase answers at once: OnPurchaseFailed (nobody pays here), or ProcessPurchase after a test set StandInStore.NextPurchaseSucceeds.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             StoreController controller = new StoreController(listener);

@@ -3,12 +3,5 @@ using System;
 
 public static class Vibration
 {
-    /// <summary>How many times the phone has vibrated (tests read it).</summary>
-    public static int Count;
-
-    public static void Vibrate()
-    {
-        Count++;
-        Console.Error.WriteLine("[Vibration] vibrate");
-    }
+    public static void Vibrate() { Console.Error.WriteLine("[Vibration] vibrate"); }
 }

@@ -1,10 +1,4 @@
 // Stand-in for the VoxelBusters Native Plugins (VoxelBusters.NativePlugins, VoxelBusters.CoreLibrary): remote notifications.
-// How a NotificacionesManager uses it:
-//   NPBinding.NotificationService.DidFinishRegisterForRemoteNotificationEvent += (token, error) => ...; // error null on success
-//   NPBinding.NotificationService.DidReceiveRemoteNotificationEvent += (CrossPlatformNotification n) => ... n.UserInfo["key"] ...;
-//   NPBinding.NotificationService.RegisterForRemoteNotifications();   // the token event comes at once
-//   NPBinding.NotificationService.UnregisterForRemoteNotifications(); // no more notifications arrive
-// Tests (stand-in only): NPBinding.NotificationService.SimularNotificacionRecibida(userInfo) delivers one to a registered app.
 using System;
 using System.Collections;
 
@@ -34,7 +28,7 @@ namespace VoxelBusters.NativePlugins
 
         private string mToken;
 
-        /// <summary>Registers with the push service; the device token reaches the registration event.</summary>
+        /// <summary>Registers with the push service; the device token reaches the registration event at once (error null).</summary>
         public void RegisterForRemoteNotifications()
         {
             mToken = mToken ?? Guid.NewGuid().ToString("N");
@@ -42,13 +36,14 @@ namespace VoxelBusters.NativePlugins
             if (DidFinishRegisterForRemoteNotificationEvent != null) DidFinishRegisterForRemoteNotificationEvent(mToken, null);
         }
 
+        /// <summary>No more notifications arrive.</summary>
         public void UnregisterForRemoteNotifications()
         {
             mToken = null;
             Console.Error.WriteLine("[Notifications] unregistered");
         }
 
-        /// <summary>Stand-in only: a push notification arrives carrying userInfo; dropped when not registered.</summary>
+        /// <summary>Stand-in only (tests and the host's `notification KEY` line): a push notification arrives carrying userInfo; dropped when not registered.</summary>
         public void SimularNotificacionRecibida(IDictionary userInfo)
         {
             if (mToken == null)

@@ -19,11 +19,10 @@ namespace Vuforia
     /// <summary>Something the camera can track; every change of its status is reported to the registered handlers.</summary>
     public class TrackableBehaviour : MonoBehaviour
     {
-        public enum Status { NOT_FOUND, UNKNOWN, UNDEFINED, DETECTED, TRACKED, EXTENDED_TRACKED }
+        public enum Status { NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
 
         private readonly List<ITrackableEventHandler> mHandlers = new List<ITrackableEventHandler>();
-
-        public Status CurrentStatus { get; private set; }
+        private Status mStatus;
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
         {
@@ -32,9 +31,9 @@ namespace Vuforia
 
         internal void SetStatus(Status status)
         {
-            Status previous = CurrentStatus;
+            Status previous = mStatus;
             if (previous == status) return;
-            CurrentStatus = status;
+            mStatus = status;
             foreach (ITrackableEventHandler h in mHandlers.ToArray()) h.OnTrackableStateChanged(previous, status);
         }
     }
@@ -47,21 +46,17 @@ namespace Vuforia
         public enum Mode { MODE_AR, MODE_VR }
     }
 
+    /// <summary>Headset settings of the AR camera; nothing is drawn here, so nothing reads them.</summary>
     public abstract class DigitalEyewearAbstractBehaviour : MonoBehaviour
     {
-        public enum EyewearType { None, OpticalSeeThrough, VideoSeeThrough }
-        public enum StereoFramework { Vuforia, GearVR, Cardboard }
+        public enum EyewearType { None, VideoSeeThrough }
+        public enum StereoFramework { Vuforia }
 
-        public EyewearType Eyewear { get; private set; }
-        public StereoFramework Stereo { get; private set; }
-        public Device.Mode Mode { get; private set; }
-
-        public void SetEyewearType(EyewearType type) { Eyewear = type; }
-        public void SetStereoCameraConfiguration(StereoFramework framework) { Stereo = framework; }
-        public void SetMode(Device.Mode mode) { Mode = mode; }
+        public void SetEyewearType(EyewearType type) { }
+        public void SetStereoCameraConfiguration(StereoFramework framework) { }
+        public void SetMode(Device.Mode mode) { }
     }
 
-    /// <summary>The headset (eyewear) settings of the AR camera.</summary>
     public class DigitalEyewearBehaviour : DigitalEyewearAbstractBehaviour { }
 }
 

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string mClassName;
 
@@ -33,7 +33,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { Print("static " + methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { Print("static " + methodName, args); return Answer<T>(methodName); }
         public T GetStatic<T>(string fieldName) { Print("get static " + fieldName, null); return Answer<T>(fieldName); }
-        public void Dispose() { }
         public override string ToString() => mClassName;
     }
 

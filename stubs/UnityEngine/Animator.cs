@@ -8,7 +8,6 @@ namespace UnityEngine
         class State { public float length; public string endMessage; }
 
         readonly Dictionary<string, State> mStates = new Dictionary<string, State>();
-        readonly Dictionary<string, object> mParameters = new Dictionary<string, object>();
         State mCurrent;
         float mTime;
         bool mEnded, mPlayed;
@@ -32,9 +31,10 @@ namespace UnityEngine
             mEnded = false;
         }
 
-        public void SetBool(string name, bool value) { mParameters[name] = value; }
-        public void SetInteger(string name, int value) { mParameters[name] = value; }
-        public void SetFloat(string name, float value) { mParameters[name] = value; }
+        // Parameters steer transitions between states; placeholder states have none, so nothing reads them.
+        public void SetBool(string name, bool value) { }
+        public void SetInteger(string name, int value) { }
+        public void SetFloat(string name, float value) { }
 
         internal override void EngineUpdate()
         {

@@ -61,17 +61,13 @@ namespace UnityEngine
         {
             foreach (Coroutine co in EngineLoop.sCoroutines) if (co.mOwner == this && co.mRoutine == routine) co.mDone = true;
         }
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.mOwner == this) routine.mDone = true;
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in EngineLoop.sCoroutines) if (co.mOwner == this) co.mDone = true;
         }
 
         /// <summary>Calls the method of that name after time seconds of scaled time.</summary>
-        public void Invoke(string methodName, float time) => EngineLoop.sInvokes.Add(new EngineLoop.PendingInvoke(this, methodName, Time.time + time, -1));
+        public void Invoke(string methodName, float time) => EngineLoop.sInvokes.Add(new EngineLoop.PendingInvoke(this, methodName, Time.time + time));
         public void CancelInvoke(string methodName) => EngineLoop.sInvokes.RemoveAll(i => i.mOwner == this && i.mMethod == methodName);
     }
 }

@@ -21,9 +21,9 @@ namespace UnityEngine
 
         internal sealed class PendingInvoke
         {
-            public MonoBehaviour mOwner; public string mMethod; public float mTime, mRepeat; public int mStamp;
-            public PendingInvoke(MonoBehaviour owner, string method, float time, float repeat)
-            { mOwner = owner; mMethod = method; mTime = time; mRepeat = repeat; mStamp = sStamp; }
+            public MonoBehaviour mOwner; public string mMethod; public float mTime; public int mStamp;
+            public PendingInvoke(MonoBehaviour owner, string method, float time)
+            { mOwner = owner; mMethod = method; mTime = time; mStamp = sStamp; }
         }
 
         /// <summary>Runs build() with the life cycle held back, then Awake/OnEnable for the active scene in order.</summary>
@@ -86,18 +86,13 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        /// <summary>Sends OnApplicationQuit to every script in the scene that has lived, then the loop stops.</summary>
         internal static void RequestQuit()
-        {
-            Broadcast("OnApplicationQuit", null);
-            Quitting = true;
-        }
-
-        /// <summary>Sends a message (e.g. OnApplicationPause) to every script in the scene that has lived.</summary>
-        internal static void Broadcast(string message, object arg)
         {
             foreach (GameObject go in SceneObjects(true))
                 foreach (Component c in go.mComponents.ToArray())
-                    if (c is MonoBehaviour mb && mb.mAwoken && !mb.mDestroyed) Message(mb, message, arg, false);
+                    if (c is MonoBehaviour mb && mb.mAwoken && !mb.mDestroyed) Message(mb, "OnApplicationQuit", null, false);
+            Quitting = true;
         }
 
         internal static void Report(Exception e)
@@ -223,8 +218,8 @@ namespace UnityEngine
             foreach (PendingInvoke inv in sInvokes.ToArray())
             {
                 if (!sInvokes.Contains(inv) || inv.mStamp >= sStamp || Time.time < inv.mTime) continue;
-                if (inv.mRepeat > 0) inv.mTime += inv.mRepeat; else sInvokes.Remove(inv);
-                if (inv.mOwner.mDestroyed) { sInvokes.Remove(inv); continue; }
+                sInvokes.Remove(inv);
+                if (inv.mOwner.mDestroyed) continue;
                 var m = FindMethod(inv.mOwner.GetType(), inv.mMethod, false);
                 if (m == null) { Debug.LogError("Trying to Invoke method: " + inv.mOwner.GetType().Name + "." + inv.mMethod + " couldn't be called."); continue; }
                 try { m.Invoke(inv.mOwner, null); } catch (Exception e) { Report(e); }
@@ -296,7 +291,6 @@ namespace UnityEngine
         public static float time => (float)exactTime;
         internal static double exactTime => sInFixedStep ? sFixedTime : sTime;
         public static float deltaTime => sInFixedStep ? fixedDeltaTime : sDeltaTime;
-        public static float fixedTime => (float)sFixedTime;
         public static float unscaledTime => (float)sUnscaledTime;
         internal static double exactUnscaledTime => sUnscaledTime;
         public static float unscaledDeltaTime => EngineLoop.FrameTime;
@@ -332,12 +326,9 @@ namespace UnityEngine
         internal readonly float mSeconds;
         public WaitForSeconds(float seconds) { mSeconds = seconds; }
     }
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
@@ -382,8 +373,7 @@ namespace UnityEngine
             mWait = mRoutine.Current;
             mStamp = EngineLoop.sStamp;
             if (mWait is WaitForSeconds w) mUntil = Time.exactTime + w.mSeconds;
-            else if (mWait is IEnumerator nested && !(mWait is CustomYieldInstruction))
-                mWait = mOwner.StartCoroutine(nested) ?? (object)null;
+            else if (mWait is IEnumerator nested) mWait = mOwner.StartCoroutine(nested);
         }
     }
 }

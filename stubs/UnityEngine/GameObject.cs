@@ -27,7 +27,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public bool activeSelf => mActiveSelf;
         public bool activeInHierarchy => mActiveSelf && (mTransform.mParent == null || mTransform.mParent.gameObject.activeInHierarchy);
@@ -39,20 +38,6 @@ namespace UnityEngine
             if (mActiveSelf == value) return;
             mActiveSelf = value;
             EngineLoop.Refresh(this);
-        }
-
-        /// <summary>The first active scene object with that name (or whose path ends with that "A/B" path).</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in EngineLoop.SceneObjects(false))
-            {
-                Transform t = go.transform; bool match = true;
-                string[] parts = name.Split('/');
-                for (int i = parts.Length - 1; i >= 0 && match; i--, t = t?.parent)
-                    match = t != null && t.name == parts[i];
-                if (match) return go;
-            }
-            return null;
         }
 
         /// <summary>A new component; in the scene, on an active object, a script gets Awake and OnEnable at once.</summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
     public enum KeyCode { None = 0, Escape = 27 }
 
     public struct Touch
@@ -51,7 +51,7 @@ namespace UnityEngine
 
         internal static void Release()
         {
-            for (int i = 0; i < sTouches.Count; i++) { Touch t = sTouches[i]; t.phase = TouchPhase.Ended; t.deltaPosition = Vector2.zero; sTouches[i] = t; }
+            for (int i = 0; i < sTouches.Count; i++) { Touch t = sTouches[i]; t.phase = TouchPhase.Ended; sTouches[i] = t; }
             if (sMouse[0]) { sMouse[0] = false; sMouseUp[0] = true; }
         }
 
@@ -66,7 +66,7 @@ namespace UnityEngine
         // End of a frame: presses and releases were seen for one frame; ended touches go away.
         internal static void EndFrame()
         {
-            sTouches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+            sTouches.RemoveAll(t => t.phase == TouchPhase.Ended);
             for (int i = 0; i < sTouches.Count; i++) { Touch t = sTouches[i]; t.phase = TouchPhase.Stationary; sTouches[i] = t; }
             for (int i = 0; i < 3; i++) sMouseDown[i] = sMouseUp[i] = false;
             sKeysDown.Clear();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Object (names, destruction, Instantiate, FindObjectOfType).
+// Stand-in for the Unity engine: Object (names, destruction, Instantiate, FindObjectOfType), UnityException and HideInInspector.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,7 +98,7 @@ namespace UnityEngine
             var list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized) list.Add(f);
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false)) list.Add(f);
             return sFields[type] = list.ToArray();
         }
 
@@ -151,7 +151,7 @@ namespace UnityEngine
                 foreach (object item in (IList)v) nl.Add(CopyValue(item, map));
                 return nl;
             }
-            if (t.Assembly == typeof(Object).Assembly || t.IsSerializable)
+            if (t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(SerializableAttribute), false))
             {
                 object clone = CloneMethod.Invoke(v, null);
                 map[v] = clone;
@@ -162,12 +162,7 @@ namespace UnityEngine
         }
     }
 
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-    }
-
+    public class UnityException : Exception { }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 }

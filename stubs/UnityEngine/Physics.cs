@@ -4,35 +4,26 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
+    public enum CollisionDetectionMode { Discrete = 0 }
 
     public class Rigidbody : Component
     {
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
         public Vector3 velocity;
         public CollisionDetectionMode collisionDetectionMode;
-        [NonSerialized] internal Vector3 mAcceleration;      // from Force/Acceleration, applied at the next step
+        [NonSerialized] internal Vector3 mAcceleration;      // from a Force, applied at the next step (the mass is 1)
         [NonSerialized] internal Vector3? mMoveTo;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         /// <summary>Moves the body to the position at the next physics step.</summary>
         public void MovePosition(Vector3 p) { mMoveTo = p; }
 
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: mAcceleration += force / mass; break;
-                case ForceMode.Acceleration: mAcceleration += force; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-            }
+            if (mode == ForceMode.Impulse) velocity += force; else mAcceleration += force;
         }
 
         /// <summary>Simulated on its own: not kinematic and not hung under another body (a piece on the crane's
@@ -72,7 +63,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         /// <summary>The other side: its rigidbody's object, or the collider's own if it has none.</summary>
         public GameObject gameObject => collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit
@@ -167,10 +157,8 @@ namespace UnityEngine
             foreach (var (a, b) in entered)
             {
                 if (a.mDestroyed || b.mDestroyed) continue;
-                Rigidbody ra = a.attachedRigidbody, rbB = b.attachedRigidbody;
-                Vector3 rel = (ra != null ? ra.velocity : Vector3.zero) - (rbB != null ? rbB.velocity : Vector3.zero);
-                Notify(a, b, rel);
-                Notify(b, a, -rel);
+                Notify(a, b);
+                Notify(b, a);
             }
         }
 
@@ -219,9 +207,9 @@ namespace UnityEngine
         }
 
         /// <summary>OnCollisionEnter reaches the scripts of the collider's object and of its rigidbody's object.</summary>
-        static void Notify(Collider self, Collider other, Vector3 relativeVelocity)
+        static void Notify(Collider self, Collider other)
         {
-            var collision = new Collision { collider = other, relativeVelocity = relativeVelocity };
+            var collision = new Collision { collider = other };
             Send(self.gameObject, collision);
             Rigidbody rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != self.gameObject) Send(rb.gameObject, collision);

@@ -42,6 +42,5 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
         public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { Data.Ints.Clear(); Data.Floats.Clear(); Data.Strings.Clear(); Save(); }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public byte[] bytes { get; internal set; } = new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
-        public override string ToString() => text;
     }
 
     public static class Resources

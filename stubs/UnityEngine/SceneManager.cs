@@ -1,13 +1,6 @@
-// Stand-in for the Unity engine: SceneManager (UnityEngine.SceneManagement); the game has one scene, built by the host.
+// Stand-in for the Unity engine's UnityEngine.SceneManagement namespace; the game has one scene, built by the host.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
-    public static class SceneManager
-    {
-        public static Scene GetActiveScene() => new Scene { name = "Main" };
-    }
+    // Nothing in the game calls into this namespace (src/ only names it in using lines); this marker keeps it in existence.
+    public static class SceneManagementMarker { }
 }

@@ -70,9 +70,9 @@ namespace UnityEngine
                 case "slide":
                     if (words.Length == 3 && TryNumber(words[2], out float value))
                     {
-                        Selectable s = Find<Selectable>(words[1], 1, output, "slider", c => c is Slider || c is Scrollbar);
-                        if (s == null) return;
-                        if (s is Slider slider) slider.value = value; else ((Scrollbar)s).value = value;
+                        Slider slider = Find<Slider>(words[1], 1, output, "slider");
+                        if (slider == null) return;
+                        slider.value = value;
                         EngineLoop.Frame();
                         return;
                     }
@@ -115,7 +115,6 @@ namespace UnityEngine
         {
             Button button = Find<Button>(name, n, output, "button");
             if (button == null) return;
-            if (!button.interactable) { output.WriteLine("button not interactable: " + name); return; }
             EventSystem.sSelected = button.gameObject;
             EventSystem.sPointerOver = true;
             try { button.onClick.Invoke(); } catch (Exception e) { EngineLoop.Report(e); }
@@ -124,14 +123,14 @@ namespace UnityEngine
         }
 
         // The n-th visible component T (in scene order) on an object whose name, or path end, is name.
-        static T Find<T>(string name, int n, TextWriter output, string what, Func<T, bool> kind = null) where T : Behaviour
+        static T Find<T>(string name, int n, TextWriter output, string what) where T : Behaviour
         {
             string[] path = name.Split('/');
             foreach (GameObject go in EngineLoop.SceneObjects(false))
             {
                 if (!Matches(go.transform, path)) continue;
                 foreach (Component c in go.mComponents)
-                    if (c is T t && !c.mDestroyed && t.enabled && (kind == null || kind(t)) && --n == 0) return t;
+                    if (c is T t && !c.mDestroyed && t.enabled && --n == 0) return t;
             }
             output.WriteLine("no visible " + what + ": " + name);
             return null;

@@ -1,18 +1,14 @@
-// Stand-in for the Unity engine: Texture, Texture2D (blank pictures, encoded as real PNG files) and Sprite.
+// Stand-in for the Unity engine: Texture2D (blank pictures, encoded as real PNG files) and Sprite.
 using System;
 using System.IO;
 using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public class Texture : Object
+    public class Texture2D : Object
     {
-        public virtual int width { get; protected set; }
-        public virtual int height { get; protected set; }
-    }
-
-    public class Texture2D : Texture
-    {
+        public int width { get; }
+        public int height { get; }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
         // Nothing draws here, so every picture is transparent black.

@@ -27,7 +27,6 @@ namespace UnityEngine
             get => mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation;
             set => mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale);
 
         public Vector3 forward => rotation * Vector3.forward;
@@ -46,7 +45,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, mLocalScale.x), Div(v.y, mLocalScale.y), Div(v.z, mLocalScale.z));
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         /// <summary>Turns by the Euler angles about its own axes.</summary>
@@ -64,23 +62,20 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == mParent) return;
-            SetParentInternal(p, worldPositionStays);
-            EngineLoop.Refresh(gameObject);
-        }
-
-        internal void SetParentInternal(Transform p, bool worldPositionStays)
-        {
             Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
             if (mParent != null) mParent.mChildren.Remove(this);
             else EngineLoop.SceneRoots.Remove(gameObject);
             mParent = p;
             if (p != null) p.mChildren.Add(this);
             else EngineLoop.AddRoot(gameObject);
-            if (!worldPositionStays) return;
-            position = pos;
-            rotation = rot;
-            Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-            mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            EngineLoop.Refresh(gameObject);
         }
     }
 }

@@ -16,12 +16,12 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : Behaviour
     {
-        public virtual Color color { get; set; } = Color.white;
+        public Color color { get; set; } = Color.white;
     }
 
     public class Text : Graphic
     {
-        public virtual string text { get; set; } = "";
+        public string text { get; set; } = "";
     }
 
     public class Image : Graphic
@@ -29,19 +29,15 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
     }
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
+    public class Selectable : Behaviour { }
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public UnityEvent onClick { get; } = new UnityEvent();
 
         // The graphic the button draws with: the Image beside it, as the editor sets it up.
         Image mImage;
-        public Image image { get => mImage ? mImage : (mImage = GetComponent<Image>() ?? gameObject.AddComponent<Image>()); set => mImage = value; }
+        public Image image => mImage ? mImage : (mImage = GetComponent<Image>() ?? gameObject.AddComponent<Image>());
     }
 
     public class InputField : Selectable
@@ -51,8 +47,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
         public float minValue { get; set; } = 0f;
         public float maxValue { get; set; } = 1f;
         public bool wholeNumbers { get; set; }
@@ -73,11 +68,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Scrollbar : Selectable
-    {
-        float mValue;
-        public float value { get => mValue; set => mValue = Mathf.Clamp01(value); }
-    }
+    public class Scrollbar : Selectable { }
 
     public class Outline : Behaviour
     {

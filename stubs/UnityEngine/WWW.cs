@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient sClient = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 
@@ -50,7 +50,5 @@ namespace UnityEngine
 
         // Form-style escaping: UTF-8 bytes as %XX, spaces as '+'.
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
-
-        public void Dispose() { }
     }
 }
