@@ -86,12 +86,18 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Sends OnApplicationQuit to every script in the scene that has lived, then the loop stops.</summary>
-        internal static void RequestQuit()
+        /// <summary>Sends a message (OnApplicationPause, OnApplicationQuit) to every script in the scene that has lived.</summary>
+        internal static void SendToAll(string message, object argument)
         {
             foreach (GameObject go in SceneObjects(true))
                 foreach (Component c in go.mComponents.ToArray())
-                    if (c is MonoBehaviour mb && mb.mAwoken && !mb.mDestroyed) Message(mb, "OnApplicationQuit", null, false);
+                    if (c is MonoBehaviour mb && mb.mAwoken && !mb.mDestroyed) Message(mb, message, argument, false);
+        }
+
+        /// <summary>Sends OnApplicationQuit, then the loop stops.</summary>
+        internal static void RequestQuit()
+        {
+            SendToAll("OnApplicationQuit", null);
             Quitting = true;
         }
 

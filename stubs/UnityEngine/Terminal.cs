@@ -34,6 +34,8 @@ namespace UnityEngine
             switch (command)
             {
                 case "quit":
+                    // The player leaves the app, as on a phone: it is paused first, then closed.
+                    EngineLoop.SendToAll("OnApplicationPause", true);
                     Application.Quit();
                     return;
                 case "show":
