@@ -31,23 +31,17 @@ public class AdmobManager : MonoBehaviour
 
     public void MostrarBanner()
     {
-        if (mBanner != null)
-        {
-            mBanner.Show();
-        }
+        mBanner.Show();
     }
 
     public void OcultarBanner()
     {
-        if (mBanner != null)
-        {
-            mBanner.Hide();
-        }
+        mBanner.Hide();
     }
 
     public bool IsDisponibleInterstitial()
     {
-        return mInterstitial != null && mInterstitial.IsLoaded();
+        return mInterstitial.IsLoaded();
     }
 
     public void MostrarInterstitial()

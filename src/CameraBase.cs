@@ -29,7 +29,7 @@ public abstract class CameraBase : MonoBehaviour
     public Vector3 mAlturaPiso = Vector3.up;
 
     /// <summary>
-    /// Pisos colocados desde el ultimo Reiniciar.
+    /// Pisos de la torre que sigue la camara.
     /// </summary>
     public int mNumpisos;
 
@@ -39,14 +39,12 @@ public abstract class CameraBase : MonoBehaviour
     public float decreaseFactor = 1f;
 
     protected Transform mTargetInicial;
-    protected Transform mPuntoPreview;
     protected Vector3 mPosIni;
 
     public virtual void Init(Transform target, Transform puntoPreview, Vector3 posIni)
     {
         this.target = target;
         mTargetInicial = target;
-        mPuntoPreview = puntoPreview;
         mPosIni = posIni;
         offset = posIni - target.position;
     }

@@ -24,20 +24,14 @@ public class CameraRotativa : CameraBase
 
     //giro alrededor de la torre y altura extra que ha puesto el jugador
     protected float mAngulo;
-    protected float mAlturaExtra;
+    float mAlturaExtra;
 
-    //punto que mira, sigue suavemente a target
-    protected Vector3 mCentro;
+    //punto que mira, sigue suavemente a target (CameraController siempre llama a Reiniciar antes de activar el modo)
+    Vector3 mCentro;
 
     //alejamiento actual y el que se busca
-    protected float mDistanciaExtra;
-    protected float mDistanciaObjetivo;
-
-    public override void Init(Transform target, Transform puntoPreview, Vector3 posIni)
-    {
-        base.Init(target, puntoPreview, posIni);
-        mCentro = target.position;
-    }
+    float mDistanciaExtra;
+    float mDistanciaObjetivo;
 
     public override void Reiniciar()
     {
@@ -88,7 +82,7 @@ public class CameraRotativa : CameraBase
     /// <summary>
     /// Coloca la camara en su orbita: alrededor del centro, a la distancia de offset (mas el alejamiento), mirando al centro.
     /// </summary>
-    protected virtual void LateUpdate()
+    void LateUpdate()
     {
         if (isMovingNow || target == null)
         {

@@ -25,7 +25,8 @@ public class ControlVoladores : MonoBehaviour
     }
 
     /// <summary>
-    /// Los vehiculos salen a volar con la primera pieza, cuando el juego ya esta iniciado (sonidos incluidos).
+    /// Lleva los vehiculos a la altura de una torre de 'pisos' pisos. Salen a volar con la primera pieza, cuando el
+    /// juego ya esta iniciado (sonidos incluidos).
     /// </summary>
     public void setAltura(int pisos)
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Pieza de edificio. Cuelga de la grua (hija cinematica de Grua.mPosInicio) hasta que SoltarEdificio la deja caer
+/// Pieza de edificio. Cuelga de la grua (hija de Grua.mPosInicio, sin gravedad) hasta que SoltarEdificio la deja caer
 /// con fisicas; mientras cae el viento (TowerManager.mFuerzaViento) la empuja de lado y, sin viento, la caida se
 /// endereza (TowerManager.CorregirVelocidadEdificio). Si cae sobre la cima de la torre (la primera pieza: sobre el
 /// suelo) se coloca una sola vez con TowerManager.ColocadoEdificio, con el golpe y el temblor de la camara.
@@ -48,10 +48,6 @@ public class Edificio : MonoBehaviour
         mIsColocado = false;
         mSoltado = false;
         mGancho = gancho;
-        if (mRigidbody == null)
-        {
-            mRigidbody = GetComponent<Rigidbody>();
-        }
         mCaja = GetComponent<BoxCollider>();
         mAltura = new Vector3(0, mCaja.size.y * transform.localScale.y, 0);
         mRigidbody.isKinematic = gancho == null;

@@ -30,10 +30,7 @@ public static class IdiomaManager
         PlayerPrefs.SetString("Idioma", idioma);
         PlayerPrefs.Save();
         CargarTextos();
-        if (UIManager.sInstance != null)
-        {
-            UIManager.sInstance.SetIdioma();
-        }
+        UIManager.sInstance.SetIdioma();
         MiribexGoogleAnalithics.Event("Idioma", idioma);
     }
 
@@ -56,11 +53,6 @@ public static class IdiomaManager
     {
         mTextos = new Dictionary<string, string>();
         TextAsset fichero = Resources.Load<TextAsset>(mIdioma);
-        if (fichero == null)
-        {
-            Debug.LogWarning("No hay fichero de idioma " + mIdioma);
-            return;
-        }
         foreach (string linea in fichero.text.Split('\n'))
         {
             int igual = linea.IndexOf('=');

@@ -7,7 +7,6 @@ namespace Assets.Scripts.Niveles
     public class Level
     {
         public int mId;
-        public string mNombre;
 
         //objetivos, TowerManager.INFINITO si el nivel no lo tiene
         public TIPO_PARTIDA mTipoPartida;
@@ -40,12 +39,12 @@ namespace Assets.Scripts.Niveles
 
         /// <summary>
         /// Un objetivo de 0 o menos es que el nivel no lo tiene (TowerManager.INFINITO); tipoPartida es el codigo de TIPO_PARTIDA.
+        /// El nombre no se guarda: nada lo lee.
         /// </summary>
         public Level(int id, string nombre, int alturaObjetivo, int perfectosObjetivo, int puntuacionObjetivo, float tiempoObjetivo, int cambioATorre,
             float velocidadInicial, float incrementoVelocidad, float maxVelocidad, int colorEdificio, int tipoPartida, int tormenta, int viento)
         {
             mId = id;
-            mNombre = nombre;
             mAlturaObjetivo = alturaObjetivo > 0 ? alturaObjetivo : TowerManager.INFINITO;
             mPerfectosObjetivo = perfectosObjetivo > 0 ? perfectosObjetivo : TowerManager.INFINITO;
             mPuntuacionObjetivo = puntuacionObjetivo > 0 ? puntuacionObjetivo : TowerManager.INFINITO;

@@ -23,8 +23,8 @@ namespace Assets.Scripts.Niveles
             int P = (int)TIPO_PARTIDA.PUNTUACION;
             int F = (int)TIPO_PARTIDA.PERFECTOS;
 
-            // id, nombre, altura, perfectos, puntos, tiempo (segundos, 0 = sin limite), cambio a torre,
-            // velocidad inicial, incremento, velocidad maxima, color, tipo, piso tormenta, piso viento
+            // id, nombre, altura, perfectos, puntos, tiempo (segundos) (0 = el nivel no tiene ese objetivo), cambio a torre,
+            // velocidad inicial, incremento, velocidad maxima, color, tipo, piso tormenta, piso viento (N = nunca)
             mNiveles = new List<Level>
             {
                 new Level(0, "Tutorial", 5, 0, 0, 0, 20, 2f, 0f, 2f, 0, A, N, N),

@@ -51,15 +51,11 @@ public class Precargador : MonoBehaviour
     }
 
     /// <summary>
-    /// Un prefab al azar de ese tipo de edificio (de cualquier tipo si no hay ninguno de ese).
+    /// Un prefab al azar de ese tipo de edificio.
     /// </summary>
     public Edificio getEdificioRandom(TIPO_EDIFICIO tipo)
     {
         List<Edificio> candidatos = mPrefabsEdificios.FindAll(e => e.mTipo == tipo);
-        if (candidatos.Count == 0)
-        {
-            candidatos = mPrefabsEdificios;
-        }
         return candidatos[Random.Range(0, candidatos.Count)];
     }
 
@@ -68,9 +64,6 @@ public class Precargador : MonoBehaviour
     /// </summary>
     public void SetColor(int color)
     {
-        if (mMaterialEdificios != null && mColores != null && mColores.Length > 0)
-        {
-            mMaterialEdificios.color = mColores[color % mColores.Length];
-        }
+        mMaterialEdificios.color = mColores[color % mColores.Length];
     }
 }

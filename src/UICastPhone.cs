@@ -17,7 +17,7 @@ public class UICastPhone : MonoBehaviour
 
     void Update()
     {
-        bool tCast = TowerManager.sInstance != null && TowerManager.sInstance.IsCastActivate();
+        bool tCast = TowerManager.sInstance.IsCastActivate();
         if (mPanel.activeSelf != tCast)
         {
             mPanel.SetActive(tCast);

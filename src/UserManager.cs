@@ -103,9 +103,9 @@ public static class UserManager
     public static void Guardar()
     {
         PlayerPrefs.SetString("UserInternalID", mUserInternalID);
-        PlayerPrefs.SetString("UserCloudID", mUserCloudID ?? string.Empty);
-        PlayerPrefs.SetString("NombreOnline", mNombreOnline ?? string.Empty);
-        PlayerPrefs.SetString("Token", mToken ?? string.Empty);
+        PlayerPrefs.SetString("UserCloudID", mUserCloudID);
+        PlayerPrefs.SetString("NombreOnline", mNombreOnline);
+        PlayerPrefs.SetString("Token", mToken);
         PlayerPrefs.SetString("FechaInstalacion", mFechaInstalacion);
 
         PlayerPrefs.SetInt("Monedas", mMonedas);
@@ -238,7 +238,7 @@ public static class UserManager
     /// </summary>
     public static void AddUsuarioReciente(UsuarioOnline usuario)
     {
-        if (usuario == null || string.IsNullOrEmpty(usuario.mID) || usuario.mID.Equals(mUserInternalID))
+        if (string.IsNullOrEmpty(usuario.mID) || usuario.mID.Equals(mUserInternalID))
         {
             return;
         }

@@ -13,7 +13,7 @@ public static class Utils
     /// </summary>
     public static byte[] EncodingASCII(string texto)
     {
-        return Encoding.ASCII.GetBytes(texto ?? string.Empty);
+        return Encoding.ASCII.GetBytes(texto);
     }
 
     /// <summary>
@@ -21,16 +21,16 @@ public static class Utils
     /// </summary>
     public static string Base64Encode(string texto)
     {
-        return Convert.ToBase64String(Encoding.UTF8.GetBytes(texto ?? string.Empty));
+        return Convert.ToBase64String(Encoding.UTF8.GetBytes(texto));
     }
 
     /// <summary>
-    /// Base64 a texto (UTF-8); las respuestas del servidor llegan asi. Se ignoran los espacios y
-    /// saltos de linea que rodean la respuesta.
+    /// Base64 a texto (UTF-8); las respuestas del servidor llegan asi (Convert ya salta los espacios
+    /// y saltos de linea).
     /// </summary>
     public static string Base64Decode(string base64)
     {
-        return Encoding.UTF8.GetString(Convert.FromBase64String((base64 ?? string.Empty).Trim()));
+        return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
     }
 
     /// <summary>
