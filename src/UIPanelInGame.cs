@@ -323,9 +323,8 @@ public class UIPanelInGame : MonoBehaviour
 
         mTextTipoPartida.text = IdiomaManager.GetString("TIPO_PARTIDA_" + TowerManager.sInstance.mTipoPartida.ToString());
 
-        // Online rounds treat any time goal below one second as unlimited, instead of comparing
-        // against INFINITO.
-        if (TowerManager.sInstance.mTIempoObjetivo < 1f)
+        // Online rounds treat INFINITO, or any time goal below one second, as unlimited.
+        if (TowerManager.sInstance.mTIempoObjetivo < 1f || TowerManager.sInstance.mTIempoObjetivo == TowerManager.INFINITO)
         {
             mTextPuntuacionObjetivo.text = "∞";
         }
