@@ -318,6 +318,7 @@ public static class Escena
         Dentro(uv, "mUIPanelGameOver", "mTextReintentar", "mButtonReiniciarVideo", "mButtonReiniciarMonedas", "mImageMonedas", "mTextButtonMonedasCantidad");
         Dentro(uv, "mUIPanelPowerUps", "mTextPowerUp", "mTextButtonPowerup1", "mTextButtonPowerup2", "mTextButtonPowerup3");
         Dentro(uv, "mUICambiarCamara", "mTextCambiarCamara");
+        uv.mUIPanelGameOver.SetActive(false);
         uv.mLayerMask = ~0;
         sUI = false;
     }

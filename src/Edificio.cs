@@ -143,8 +143,9 @@ public class Edificio : MonoBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        //solo cuenta la pieza que esta cayendo, una vez, con la partida en juego
-        if (!mSoltado || mIsColocado || !TowerManager.sInstance.mJugandoPartida
+        //solo cuenta la pieza que esta cayendo, una vez, y no la que ya termino la ronda (se acabo el tiempo);
+        //durante la pausa tambien cuenta, como la pieza fallida de Grua.FallidoEdificio
+        if (!mSoltado || mIsColocado || TowerManager.sInstance.mUltimoEdificioNoColocadoGameOver == this
             || Grua.sInstance.mEstado != GruaStatus.Soltado || Grua.sInstance.GetCurrentEdificio() != this)
         {
             return;
@@ -192,6 +193,8 @@ public class Edificio : MonoBehaviour
         mIsColocado = true;
         SonidoManager.sInstance.PlaySonido(SonidoManager.sInstance.mClipEdificioGolpe, transform.position);
         CameraController.sInstance.Retemblar();
+        //la partida vuelve a estar en juego antes de contarla, para que pueda completarse aunque caiga en la pausa
+        TowerManager.sInstance.mJugandoPartida = true;
         TowerManager.sInstance.ColocadoEdificio(this);
     }
 }

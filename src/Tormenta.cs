@@ -19,8 +19,8 @@ public class Tormenta : MonoBehaviour {
     //Para trasladar las particulas a su sitio
     Vector3 mCompensacionSueloRayo = new Vector3(0,-5,0);
 
-    // Use this for initialization
-    void Start () {
+    // Each time the storm or wind is switched on; OnDisable undoes it.
+    void OnEnable () {
         TowerManager.sInstance.mCamera.AtivarEfectoTormenta(true);
         // Saved before LanzarRayos swaps the skybox, so OnDisable restores the pre-storm one.
         // Saving after the coroutine starts would store the storm skybox.

@@ -882,7 +882,7 @@ public class TowerManager : MonoBehaviour
                     CameraController.sInstance.MoverCamaraA(mCamera.transform.position, Quaternion.LookRotation(mPosTorresJugadores[i+1].transform.position - mCamera.transform.position), 0.2f, false);
                     EffectsManager.sInstance.PlayEffect(Efectos.EFECTO_CONSTRUIR_TORRES, mPosTorresJugadores[i+1].transform.position + new Vector3(0, 3, -0.5f), Quaternion.LookRotation(mGrua.transform.up));
 
-                    mPosTorresJugadores[i+1].Construir(datos.mNivel.mTipoPartida, datos.mNivel.mAlturaObjetivo, datos.mNivel.mPerfectosObjetivo, datos.mNivel.mPuntuacionObjetivo, datos.mNivel.mTiempoObjetivo, datos.mUsuarios[i].mClasificacionRonda, datos.mNivel.mCambioATorre, datos.mUsuarios[i], i);
+                    mPosTorresJugadores[i+1].Construir(datos.mNivel.mTipoPartida, datos.mNivel.mAlturaObjetivo, datos.mNivel.mPerfectosObjetivo, datos.mNivel.mPuntuacionObjetivo, datos.mNivel.mTiempoObjetivo, datos.mUsuarios[i].mClasificacionRonda, datos.mNivel.mCambioATorre, datos.mUsuarios[i], i+1);
                     yield return new WaitForSeconds(0.5f);
                 }
             }

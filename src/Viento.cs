@@ -8,8 +8,8 @@ public class Viento : MonoBehaviour {
     public WindZone mWindZone;
     public int mFuerzaViento;
 
-    // Use this for initialization
-    void Start () {
+    // Each time the storm or wind is switched on; OnDisable undoes it.
+    void OnEnable () {
         StartCoroutine(CorruotineViento());
     }
 

@@ -191,15 +191,15 @@ public class TrabajosOffline
     public void J8_PausaContinuaReiniciaCambiaDeCamaraYSale()
     {
         var j = new Juego(Juego.Jugador(nivelesSuperados: 1));
-        j.Hacer("click mButtonJugar", "wait 2");
-        j.SoltarSobreLaTorre(0.5f);
-        j.Hacer("click mButtonPausa", "wait 1");
+        j.Hacer("click mButtonJugar", "wait 2", "tap", "click mButtonPausa", "wait 1");
         Assert.Contains("== mUIPanelPausa", j.Ver());
         string reloj = j.Texto("mTextTiempo");
         j.Hacer("wait 3");
         Assert.Equal(reloj, j.Texto("mTextTiempo"));
         j.Hacer("click mButtonContinuar", "wait 1");
         Assert.True(TowerManager.sInstance.mJugandoPartida);
+        j.SoltarSobreLaTorre(0.5f);
+        Assert.Equal(2, TowerManager.sInstance.mAltura); // the piece that landed during the pause counts, and play goes on
         j.Hacer("click mButtonPausa", "wait 1", "click mButtonReiniciar", "wait 2");
         Assert.Equal(0, TowerManager.sInstance.mAltura);
         Assert.Empty(TowerManager.sInstance.mListEdificios);
@@ -358,6 +358,9 @@ public class TrabajosOffline
         // Level 12: wind above 4 floors pushes a falling piece.
         var k = new Juego(Juego.Jugador(nivelesSuperados: 12));
         k.Hacer("click mButtonJugar", "wait 3");
+        for (int i = 0; i < 5; i++) k.SoltarSobreLaTorre(0.5f);
+        k.Hacer("click mButton", "wait 1", "click mButton", "wait 1", "click mButtonPausa", "wait 1", "click mButtonReiniciar", "wait 2"); // a second wind blows too
+        Assert.Equal(0, TowerManager.sInstance.mAltura);
         for (int i = 0; i < 5; i++) k.SoltarSobreLaTorre(0.5f);
         Assert.NotEqual(0f, TowerManager.sInstance.mFuerzaViento);
         Edificio pieza = Grua.sInstance.GetCurrentEdificio();
