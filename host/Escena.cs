@@ -277,13 +277,14 @@ public static class Escena
                 f.SetValue(ui, Panel(canvas, f.Name, f.FieldType));
         ui.mUIAnimatorObturadorCamera = Animador(Obj("mUIAnimatorObturadorCamera", canvas), ("AnimObturadorCamara", 0.5f, null));
         ui.mTextHashtag = Obj("mTextHashtag", canvas);
-        Obj("Texto", ui.mTextHashtag).AddComponent<Text>().text = "#TowerConstruction3D";
+        Obj("Texto", ui.mTextHashtag).AddComponent<Text>().text = "#TorreMasAlta";
 
         var ig = ui.mUIPanelInGame;
         Dentro(ig, "mPanelMonedas", "mTextMoney", "mBUttonMonedas", "mImageIconMonedas");
         Dentro(ig, "mPanelPuntuacion", "mTextPuntuacion", "mTextPuntuacionObjetivo", "mTextTiempo", "mTextTipoPartida");
         Dentro(ig, "mPanelPowerups", "mButtonPowerup1", "mButtonPowerup2", "mButtonPowerup3");
-        ig.mAnimatorTextNombreNivel = Animador(ig.mTextNombreNivel.gameObject, ("TextNombreNivel", 3f, null));
+        ig.mAnimatorTextNombreNivel = Animador(ig.mTextNombreNivel.gameObject);
+        ig.mAnimatorTextNombreNivel.AddState("TextNombreNivel", 3f, null, () => ig.mTextNombreNivel.enabled = false); // the name fades away
         ig.mPowerup1Valor = 10;
         ig.mPowerup2Valor = 15;
         ig.mPowerup3Valor = 25;

@@ -341,8 +341,8 @@ public class TrabajosOffline
     [Fact]
     public void J16_TormentaYVientoSegunLosPisosDelNivel()
     {
-        // Level 9: storm above 5 floors.
-        var j = new Juego(Juego.Jugador(nivelesSuperados: 9));
+        // Level 5: storm above 5 floors.
+        var j = new Juego(Juego.Jugador(nivelesSuperados: 5));
         j.Hacer("click mButtonJugar", "wait 3");
         Tormenta tormenta = TowerManager.sInstance.mTiempoController.Tormenta.GetComponent<Tormenta>();
         for (int i = 0; i < 6; i++) j.SoltarSobreLaTorre(0.5f);
@@ -355,8 +355,8 @@ public class TrabajosOffline
         for (int i = 0; i < 150; i++) { EngineLoop.Frame(); desvio = Math.Max(desvio, Math.Abs(colgando.transform.localPosition.x - sitio.x)); }
         Assert.True(desvio > 0.3f, "the lightning did not push the hanging piece");
 
-        // Level 12: wind above 4 floors pushes a falling piece.
-        var k = new Juego(Juego.Jugador(nivelesSuperados: 12));
+        // Level 7: wind above 4 floors pushes a falling piece.
+        var k = new Juego(Juego.Jugador(nivelesSuperados: 7));
         k.Hacer("click mButtonJugar", "wait 3");
         for (int i = 0; i < 5; i++) k.SoltarSobreLaTorre(0.5f);
         k.Hacer("click mButton", "wait 1", "click mButton", "wait 1", "click mButtonPausa", "wait 1", "click mButtonReiniciar", "wait 2"); // a second wind blows too

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        class State { public float length; public string endMessage; }
+        class State { public float length; public string endMessage; public System.Action lastKey; }
 
         readonly Dictionary<string, State> mStates = new Dictionary<string, State>();
         State mCurrent;
@@ -15,10 +15,11 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
 
-        // Stand-in only: a placeholder clip of the given length; endMessage is sent to this object when it ends.
-        public void AddState(string stateName, float length, string endMessage = null)
+        // Stand-in only: a placeholder clip of the given length; endMessage is sent to this object when it ends,
+        // and lastKey sets what the clip's last keyframe leaves (a fade that ends hidden).
+        public void AddState(string stateName, float length, string endMessage = null, System.Action lastKey = null)
         {
-            mStates[stateName] = new State { length = length, endMessage = endMessage };
+            mStates[stateName] = new State { length = length, endMessage = endMessage, lastKey = lastKey };
         }
 
         public void Play(string stateName)
@@ -46,6 +47,7 @@ namespace UnityEngine
             mTime += Time.deltaTime * speed;
             if (mTime < mCurrent.length) return;
             mEnded = true;
+            mCurrent.lastKey?.Invoke();
             if (mCurrent.endMessage != null) gameObject.SendMessage(mCurrent.endMessage);
         }
     }
