@@ -1,10 +1,11 @@
+using System.Collections;
 using VoxelBusters.NativePlugins;
 
 /// <summary>
 /// Notificaciones remotas (VoxelBusters). Mientras el jugador las tiene activadas el juego queda
 /// registrado y el token se guarda en UserManager.mToken (se envia al servidor al crear el
 /// usuario). Una notificacion que trae la clave de una partida se guarda, y
-/// CheckNotificacionesInGame abre esa partida una sola vez.
+/// CheckNotificacionesInGame abre esa partida una sola vez, cuando la pantalla que llama ha terminado de cargar.
 /// </summary>
 public static class NotificacionesManager
 {
@@ -34,8 +35,21 @@ public static class NotificacionesManager
         {
             string key = mKeyPartidaPendiente;
             mKeyPartidaPendiente = null;
-            UIManager.sInstance.GoToMultiplayerPartidaNotificacion(key);
+            UIManager.sInstance.StartCoroutine(AbrirPartidaNotificada(key));
         }
+    }
+
+    /// <summary>
+    /// WWWManager atiende una respuesta cada vez: mientras la pantalla que llama espera la suya (la lista de partidas del
+    /// multijugador, con el panel de carga a la vista), la partida no se pide, para que cada respuesta llegue a su pantalla.
+    /// </summary>
+    private static IEnumerator AbrirPartidaNotificada(string key)
+    {
+        while (UIManager.sInstance.mUIPanelCargando.gameObject.activeSelf)
+        {
+            yield return null;
+        }
+        UIManager.sInstance.GoToMultiplayerPartidaNotificacion(key);
     }
 
     private static void ComprobarRegistro()

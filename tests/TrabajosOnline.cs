@@ -200,5 +200,11 @@ public class TrabajosOnline
         j.Hacer("click mButtonOpciones", "wait 1", "click mButtonVolver", "wait 2");
         Assert.Contains("== mUIMultiplayerIndividual", j.Ver());
         Assert.Equal("Aviso", j.Texto("mTextTitulo"));
+        // from the Multiplayer button too, once the lobby's list is in, with its players
+        j.Hacer("click mButtonVolver", "wait 1", "click mButtonVolver", "wait 1");
+        NPBinding.NotificationService.SimularNotificacionRecibida(new Hashtable { { "key", key } });
+        j.Hacer("click mButtonMultiplayer", "wait 2");
+        Assert.Equal("Aviso", j.Texto("mTextTitulo", "mUIMultiplayerIndividual"));
+        Assert.NotNull(j.Texto("mTextNombre", "mUIMultiplayerIndividual"));
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioClip, AudioSource (a clip plays, silently, for its length) and AudioListener.
+// Stand-in for the Unity engine: AudioClip, AudioSource (a clip plays, silently, for its length, and the speaker says so on standard error) and AudioListener.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -21,6 +21,7 @@ namespace UnityEngine
         {
             time = 0f;
             isPlaying = clip != null;
+            if (isPlaying) System.Console.Error.WriteLine("[Audio] " + clip.name);
         }
 
         public void Stop()
