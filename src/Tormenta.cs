@@ -19,7 +19,7 @@ public class Tormenta : MonoBehaviour {
     //Para trasladar las particulas a su sitio
     Vector3 mCompensacionSueloRayo = new Vector3(0,-5,0);
 
-    // Each time the storm or wind is switched on; OnDisable undoes it.
+    // Each time the storm is switched on; OnDisable undoes it.
     void OnEnable () {
         TowerManager.sInstance.mCamera.AtivarEfectoTormenta(true);
         // Saved before LanzarRayos swaps the skybox, so OnDisable restores the pre-storm one.

@@ -8,7 +8,7 @@ public class Viento : MonoBehaviour {
     public WindZone mWindZone;
     public int mFuerzaViento;
 
-    // Each time the storm or wind is switched on; OnDisable undoes it.
+    // Each time the wind is switched on; OnDisable undoes it.
     void OnEnable () {
         StartCoroutine(CorruotineViento());
     }
