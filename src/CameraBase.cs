@@ -94,9 +94,15 @@ public abstract class CameraBase : MonoBehaviour
         yield break;
     }
 
+    /// <summary>
+    /// El alejamiento en curso, para que un modo pueda pararlo.
+    /// </summary>
+    protected IEnumerator mAlejarCorroutine;
+
     public void Alejar()
     {
-        StartCoroutine(AlejarCorroutine());
+        mAlejarCorroutine = AlejarCorroutine();
+        StartCoroutine(mAlejarCorroutine);
     }
 
     /// <summary>

@@ -394,9 +394,10 @@ public class CameraController : MonoBehaviour
             if (lado == 1)
             {
                 // Outside the detail view, a right step turns the view 15 degrees of yaw, capped
-                // at 30.
+                // at 30. A yaw above 200 is one that left steps took below zero, read as negative.
                 Quaternion targetRotation = Quaternion.Euler(0, 15, 0) * transform.rotation;
                 Vector3 a = targetRotation.eulerAngles;
+                if (a.y > 200) a.y -= 360;
                 a.y = Mathf.Clamp(a.y, -15, 30);
                 targetRotation.eulerAngles = a;
                 MoverCamaraA(transform.position, targetRotation, .5f);

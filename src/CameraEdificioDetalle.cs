@@ -60,9 +60,9 @@ public class CameraEdificioDetalle : MonoBehaviour {
                 }
 
             }
-			// Height keeps accumulating across frames. y is cleared below, so each frame adds only
-			// that frame's drag.
-			mYAcumulado += y;
+			// Height keeps accumulating across frames, within the limits below. y is cleared below,
+			// so each frame adds only that frame's drag.
+			mYAcumulado = Mathf.Clamp(mYAcumulado + y, 1 - mBaseTorre.y - offset.y, mTopeTorre.y - mBaseTorre.y - offset.y);
           	// Each unit of x turns 5 degrees around the vertical axis. The offset is rotated in
           	// place, so turns add up.
           	Quaternion rotation = Quaternion.AngleAxis(x * 5, Vector3.up);

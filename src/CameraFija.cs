@@ -6,11 +6,21 @@ using System.Collections;
 /// </summary>
 public class CameraFija : CameraBase {
 
+	IEnumerator mSubirCorroutine;
+
 	public override void SubirPiso(float altura)
 	{
 		base.SubirPiso(altura);
-		StopCoroutine(AlejarCorroutine());
-		StartCoroutine(SubirCorroutine());
+		if (mAlejarCorroutine != null)
+		{
+			StopCoroutine(mAlejarCorroutine);
+		}
+		if (mSubirCorroutine != null)
+		{
+			StopCoroutine(mSubirCorroutine);
+		}
+		mSubirCorroutine = SubirCorroutine();
+		StartCoroutine(mSubirCorroutine);
 	}
 	
 	protected override IEnumerator SubirCorroutine()
@@ -57,7 +67,7 @@ public class CameraFija : CameraBase {
 
 		    while (mTimeElapsed < 0.5)
 		    {
-		        transform.position = Vector3.Lerp(lastPosition, targetPosition, mTimeElapsed );
+		        transform.position = Vector3.Lerp(lastPosition, targetPosition, mTimeElapsed / 0.5f);
 		        mTimeElapsed = Time.time - mTimeActual;
 		        yield return new WaitForEndOfFrame();
 		    }

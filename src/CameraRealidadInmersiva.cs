@@ -120,7 +120,7 @@ public class CameraRealidadInmersiva : CameraBase
 		float localShake = shake;
 		while (localShake > 0)
 		{
-			transform.position = transform.position + UnityEngine.Random.insideUnitSphere * shakeAmount;
+			transform.position = tCurrentPos + UnityEngine.Random.insideUnitSphere * shakeAmount;
 			localShake -= Time.deltaTime * decreaseFactor;
 			yield return new WaitForEndOfFrame();
 		}

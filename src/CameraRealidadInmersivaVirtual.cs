@@ -64,6 +64,7 @@ public class CameraRealidadInmersivaVirtual : CameraRealidadInmersiva
 		}
 		if (tGvrHead != null)
 		{
+			tGvrHead.enabled = true;
 			tGvrHead.target = TowerManager.sInstance.mCamera.target;
 		}
 	}

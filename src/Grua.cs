@@ -452,8 +452,8 @@ public class Grua : MonoBehaviour
 		// la velocidad se incrementa dependiendo de la altura que hayamos construido
 		if (mNumPisos % mCadaCuantoAumentaVelocidad == 0)
 		{
-			// The increment is divided by 100, matching the way speed is scaled in FixedUpdate.
-			mVelocidadActual += mIncrementoVelocidad / 100;
+			// The increment is in the same units as the speed; FixedUpdate divides both by 100.
+			mVelocidadActual += mIncrementoVelocidad;
 			mVelocidadActual = Mathf.Clamp(mVelocidadActual, mVelocidadInicial, mMaxVelocidad);
 		}
 	}

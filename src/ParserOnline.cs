@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Boomlagoon.JSON;
 using System;
+using System.Globalization;
 using System.Linq;
 using Assets.Scripts.Niveles;
 
@@ -128,12 +129,12 @@ public static class ParserOnline
                         }
                         if (partida.Obj.ContainsKey("tim"))
                         {
-                            // float.Parse uses the current culture's decimal separator.
-                            tiempo = float.Parse(partida.Obj.GetString("tim"));
+                            // The server writes a dot for decimals, whatever the phone's language.
+                            tiempo = float.Parse(partida.Obj.GetString("tim"), CultureInfo.InvariantCulture);
                         }
                         if (partida.Obj.ContainsKey("tima"))
                         {
-                            tiempoAnt = float.Parse(partida.Obj.GetString("tima"));
+                            tiempoAnt = float.Parse(partida.Obj.GetString("tima"), CultureInfo.InvariantCulture);
                         }
                         if (partida.Obj.ContainsKey("per"))
                         {
@@ -176,7 +177,7 @@ public static class ParserOnline
                             {
                                 foreach (JSONValue val2 in StartPositionsX)
                                 {
-                                    startPositionsX.Add((float)val2.Number);
+                                    startPositionsX.Add(val2.Number);
                                 }
                             }
                         }

@@ -40,6 +40,7 @@ public class Paseante : MonoBehaviour
                 float distancia = Vector3.Distance(transform.position, mPosiciones[mIndexActual].position);
                 if (distancia < 0.1f)
                 {
+                    mAnimator.SetFloat("Speed_f", 0);
                     mAnimator.SetInteger("Animation_int", mAnimationDescanso);
                     mTiempoFinDescanso = Time.time + mTiempoDescanso;
                     mEstado = ESTADO.DESCANSO;

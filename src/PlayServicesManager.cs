@@ -190,9 +190,13 @@ public static class PlayServicesManager
         {
             Login((bool success) =>
             {
-                if (success)
+                if (success && idMarcador == null)
                 {
                     Social.ShowLeaderboardUI();
+                }
+                else if (success)
+                {
+                    PlayGamesPlatform.Instance.ShowLeaderboardUI(idMarcador);
                 }
 
             });

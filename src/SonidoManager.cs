@@ -113,10 +113,11 @@ public class SonidoManager : MonoBehaviour {
                     else
                     {
                         // time minus length is minus the seconds left. At 1 s into a 4 s clip it
-                        // is -3, and the source with the lower value becomes the candidate.
+                        // is -3, and the source with the higher value, nearer its end, becomes the
+                        // candidate.
                         float tTimeEspera1 = tSoundSelected.time - tSoundSelected.clip.length;
                         float tTimeEspera2 = tAudioSelected.time - tAudioSelected.clip.length;
-                        if (tTimeEspera2 < tTimeEspera1)
+                        if (tTimeEspera2 > tTimeEspera1)
                         {
                             tSoundSelected = tAudioSelected;
                         }

@@ -329,13 +329,13 @@ public class TowerManager : MonoBehaviour
                         objetivo = ": \n " + IdiomaManager.GetString("OBJETIVO_PARTIDA_ALTURA") + " " + mAlturaObjetivo + " " + IdiomaManager.GetString("UNIDAD_OBJETIVO_PARTIDA_ALTURA");
                         break;
                     case TIPO_PARTIDA.TIEMPO:
-                        objetivo = ": \n " + IdiomaManager.GetString("OBJETIVO_PARTIDA_TIEMPO") + " " + mTIempoObjetivo + " " + IdiomaManager.GetString("UNIDAD_OBJETIVO_PARTIDA_ALTURA");
+                        objetivo = ": \n " + IdiomaManager.GetString("OBJETIVO_PARTIDA_TIEMPO") + " " + mTIempoObjetivo + " " + IdiomaManager.GetString("UNIDAD_OBJETIVO_PARTIDA_TIEMPO");
                         break;
                     case TIPO_PARTIDA.PUNTUACION:
-                        objetivo = ": \n " + IdiomaManager.GetString("OBJETIVO_PARTIDA_PUNTUACION") + " " + mPuntosObjetivo + " " + IdiomaManager.GetString("UNIDAD_OBJETIVO_PARTIDA_ALTURA");
+                        objetivo = ": \n " + IdiomaManager.GetString("OBJETIVO_PARTIDA_PUNTUACION") + " " + mPuntosObjetivo + " " + IdiomaManager.GetString("UNIDAD_OBJETIVO_PARTIDA_PUNTUACION");
                         break;
                     case TIPO_PARTIDA.PERFECTOS:
-                        objetivo = ": \n " + IdiomaManager.GetString("OBJETIVO_PARTIDA_PERFECTOS") + " " + mPerfectosObjetivo + " " + IdiomaManager.GetString("UNIDAD_OBJETIVO_PARTIDA_ALTURA");
+                        objetivo = ": \n " + IdiomaManager.GetString("OBJETIVO_PARTIDA_PERFECTOS") + " " + mPerfectosObjetivo + " " + IdiomaManager.GetString("UNIDAD_OBJETIVO_PARTIDA_PERFECTOS");
                         break;
                 }
                 UIManager.sInstance.mUIPanelInGame.ShowNombreNivel(IdiomaManager.GetString("NIVEL") + " " + l.mId + objetivo);
@@ -357,8 +357,11 @@ public class TowerManager : MonoBehaviour
             OnInit(next);
 
 #if !UNITY_IOS
-            AndroidJavaClass jc = new AndroidJavaClass("com.fakerandroid.boot.AdHelper");
-            jc.CallStatic("showInter");
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                AndroidJavaClass jc = new AndroidJavaClass("com.fakerandroid.boot.AdHelper");
+                jc.CallStatic("showInter");
+            }
 #endif
         }
     }
@@ -556,7 +559,7 @@ public class TowerManager : MonoBehaviour
         if (mListEdificios.Count > 1)
         {
             Vector3 prevpos = mListEdificios[mListEdificios.Count - 2].transform.localPosition;
-            if (Mathf.Abs(prevpos.x - edificio.transform.localPosition.x + (prevpos.z - edificio.transform.localPosition.z)) < 0.05f)
+            if (Mathf.Abs(prevpos.x - edificio.transform.localPosition.x) + Mathf.Abs(prevpos.z - edificio.transform.localPosition.z) < 0.05f)
             {
                 mComboPerfectos++;
                 SumaPerfecto(edificio);
@@ -961,16 +964,23 @@ public class TowerManager : MonoBehaviour
         mGrua.ColocarActualPerfecto();
     }
 
+    IEnumerator mCamaraLentaCorroutine;
+
     public void PowerUpCamaraLenta()
     {
-        StartCoroutine(CamaraLentaCorroutine());
+        mCamaraLentaCorroutine = CamaraLentaCorroutine();
+        StartCoroutine(mCamaraLentaCorroutine);
     }
 
     public void QuitarCamaraLenta()
     {
-        StopCoroutine(CamaraLentaCorroutine());
+        if (mCamaraLentaCorroutine != null)
+        {
+            StopCoroutine(mCamaraLentaCorroutine);
+        }
         Time.timeScale = 1f;
         CameraController.sInstance.ActivarGrayScale(false);
+        mGrua.ActivarGuia(false);
     }
 
     public IEnumerator CamaraLentaCorroutine()

@@ -123,15 +123,15 @@ public class UIPaneMultiplayer : UIPanel
                         if(resuCreate != null && resuCreate.Length > 0)
                         {
                             Boomlagoon.JSON.JSONObject resuCreateJson = Boomlagoon.JSON.JSONObject.Parse(Utils.Base64Decode(resuCreate));
+                            // The refresh's own reply hides the loading panel.
                             if (resuCreateJson != null && ParserOnline.IsValid(resuCreateJson))
                                 OnClickButtonActualizar();
                             else
                             {
                                 mTextErrores.text = IdiomaManager.GetString("ERROR_SERVER");
                                 mTextErrores.gameObject.SetActive(true);
+                                UIManager.sInstance.mUIPanelCargando.Ocultar();
                             }
-
-                            UIManager.sInstance.mUIPanelCargando.Ocultar();
                         }
                         else
                         {
@@ -178,14 +178,21 @@ public class UIPaneMultiplayer : UIPanel
         UIManager.sInstance.GoToCargando();
         // Any open dialog is closed first so the search message gets a fresh OnInit.
         UIManager.sInstance.mUIPanelMensajeError.gameObject.SetActive(false);
+        // Cancelling drops the search's answer when it comes.
+        bool cancelada = false;
         UIManager.sInstance.GoToMensajeError("Buscando partida", "cancelar", () =>
         {
+            cancelada = true;
             UIManager.sInstance.mUIPanelMensajeError.gameObject.SetActive(false);
         });
 
         WWWManager.sInstance.BuscarPartida((res) =>
         {
-            if (res != null && res.Length > 0)
+            if (cancelada)
+            {
+                UIManager.sInstance.mUIPanelCargando.Ocultar();
+            }
+            else if (res != null && res.Length > 0)
             {
                 Boomlagoon.JSON.JSONObject resJson = Boomlagoon.JSON.JSONObject.Parse(Utils.Base64Decode(res));
                 if (resJson != null && ParserOnline.IsValid(resJson))

@@ -35,10 +35,11 @@ public class UIPanelCompletado : UIPanel
     }
 
     /// <summary>
-    /// The attempts argument is not stored, so mIntentos stays at its default when OnCerrar runs.
+    /// The attempts are kept for OnCerrar and the video reward.
     /// </summary>
     public void OnInit(TowerIntentos intentos)
     {
+        mIntentos = intentos;
         StartCoroutine(OnInitAnimation());
     }
 

@@ -115,7 +115,7 @@ public class UIPanelFeedback : UIPanel
                 UIManager.sInstance.ActualizarMonedas();
             }
 
-            MiribexGoogleAnalithics.Event("Feedback", mPuntuacion.ToString(), mInputComentario.text, ((mDarRecompensa) ? 0 : 100));
+            MiribexGoogleAnalithics.Event("Feedback", mPuntuacion.ToString(), mInputComentario.text, ((mDarRecompensa) ? 100 : 0));
 
             // Volver opens Opciones when the panel is not a popup.
             OnClickButtonVolver(); 

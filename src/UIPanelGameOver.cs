@@ -123,6 +123,7 @@ public class UIPanelGameOver : UIPanel {
             }
             else
             {
+                mButtonMonedas.gameObject.SetActive(true);
                 mPrecioMonedas = Mathf.RoundToInt(Mathf.Pow(2, mIntentos.mNumIntentosMoneda) * 10);
 
                 mTextButtonMonedasCantidad.text = mPrecioMonedas.ToString();

@@ -47,7 +47,7 @@ public class UIPanelIdioma : UIPanel
     }
     private void OnClickCambiarIdioma(string idioma)
     {
-        SonidoManager.sInstance.PlaySonido(SonidoManager.sInstance.mClipClick, TowerManager.sInstance.mCamera.transform.position); 
+        // The click sounds in OnClickButtonVolver.
         IdiomaManager.SetIdioma(idioma);
         // Closes before re-registering the user, so the new language is sent to the server in the
         // background. Users without an online name are skipped.

@@ -99,10 +99,8 @@ public class UIPanelMonedasExtra : UIPanel {
 			mButtonRecompensaDiaria.gameObject.SetActive (false);
 		}
 		if (PlayerPrefs.HasKey ("videoOroFecha")) {
-			// "hh" is a 12-hour clock with no AM/PM, so e.g. 03:xx and 15:xx give the same key; a
-			// video watched at 03:10 hides the button at 15:10 on the same day, but it shows again
-			// at 04:00.
-			if (PlayerPrefs.GetString ("videoOroFecha").Equals (DateTime.Now.ToUniversalTime ().ToString ("yyyy-MM-dd-hh"))) {
+			// The key is the UTC hour, e.g. "2024-03-05-15": the button shows again the next hour.
+			if (PlayerPrefs.GetString ("videoOroFecha").Equals (DateTime.Now.ToUniversalTime ().ToString ("yyyy-MM-dd-HH"))) {
 				mButtonVideo.gameObject.SetActive (false);
 			} else if (PopupVideoManager.sInstance.IsReadyAds ()) {
 				mButtonVideo.gameObject.SetActive (true);
@@ -221,11 +219,11 @@ public class UIPanelMonedasExtra : UIPanel {
 	/// Treats an app as installed when its data folder exists: this game's persistentDataPath with
 	/// its package segment replaced, e.g. ".../towerconstruction3d/files" becomes
 	/// ".../soccermanagerclicker/files". If that segment is absent from the path, the path is
-	/// unchanged and always exists.
+	/// unchanged and the app does not count as installed.
 	/// </summary>
 	private bool isInstaladaApp(string packageName) {
 		string tPath = Application.persistentDataPath.Replace ("towerconstruction3d", packageName);
-		if (!Directory.Exists (tPath)) {
+		if (tPath == Application.persistentDataPath || !Directory.Exists (tPath)) {
 			return false;
 		}
 		return true;
@@ -249,7 +247,7 @@ public class UIPanelMonedasExtra : UIPanel {
 				MiribexGoogleAnalithics.Event("comproOro", "video", Application.platform+"", 1);
 				// The watch hour is saved in UTC so OnInit can hide the video button for the rest
 				// of that hour key.
-				PlayerPrefs.SetString ("videoOroFecha", DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd-hh"));
+				PlayerPrefs.SetString ("videoOroFecha", DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd-HH"));
 				PlayerPrefs.Save ();
 				break;
 			case ShowResult.Skipped:

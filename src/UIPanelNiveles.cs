@@ -46,9 +46,9 @@ public class UIPanelNiveles : UIPanel
 
         //cambiamos la posicion del scroll:
         float posScroll = 0;
-        // Scrolls so the current level sits about two rows from the top, e.g. current id 5 gives
-        // 453. Ids 1 and 2 give a negative or zero offset.
-        posScroll = (currentLvld-2) * 151;
+        // Scrolls so the current level's row, two levels a row, sits about two rows from the top,
+        // e.g. current id 9 (row 4) gives 302. Ids below 6 give a negative or zero offset.
+        posScroll = (currentLvld/2-2) * 151;
         mContent.transform.localPosition = new Vector3(0, posScroll, 0);
     }
 

@@ -154,8 +154,7 @@ public class UIPanelOpciones : UIPanel
     }
 
     /// <summary>
-    /// The name panel's callback reopens options, but through GoToOpciones, so the in-match flag is
-    /// not carried over.
+    /// The name panel's callback reopens options as they were opened, keeping the in-match flag.
     /// </summary>
     void OnClickButtonCambiarNombre()
     {
@@ -164,7 +163,14 @@ public class UIPanelOpciones : UIPanel
         UIManager.sInstance.mUIPanelNombreUsuario.gameObject.SetActive(true);
         UIManager.sInstance.mUIPanelNombreUsuario.OnInit(true, () =>
         {
-            UIManager.sInstance.GoToOpciones();
+            if (tInPartida)
+            {
+                UIManager.sInstance.GoToOpcionesEnPartida();
+            }
+            else
+            {
+                UIManager.sInstance.GoToOpciones();
+            }
         });
     }
 
