@@ -59,6 +59,19 @@ public class Reglas
     }
 
     [Fact]
+    public void ParserOnline_ElTiempoConDecimalesSeLeeIgualEnUnTelefonoConComaDecimal()
+    {
+        CultureInfo antes = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        try
+        {
+            var u = Partidas(Fila("A", "r1", "r1", ",\"tim\":\"12.5\",\"tima\":\"3.25\"")).Single().mUsuarios[0];
+            Assert.Equal((12.5f, 3.25f), (u.mTiempo, u.mTiempoRondaAnterior));
+        }
+        finally { CultureInfo.CurrentCulture = antes; }
+    }
+
+    [Fact]
     public void ParserOnline_UnNumeroMalEscritoNoSePasaPorAlto()
     {
         Assert.Throws<FormatException>(() => Partidas(Fila("A", "r1", "r1", ",\"m\":\"cuatro\"")));

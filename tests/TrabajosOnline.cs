@@ -26,6 +26,7 @@ public class TrabajosOnline
             PlayerPrefs.SetString("UserInternalID", id);
             PlayerPrefs.SetString("NombreOnline", nombre);
             PlayerPrefs.SetInt("Monedas", monedas);
+            PlayerPrefs.SetString("NivelesOffline", "0|0,1,0,10,1");
         });
         return new Juego(carpeta, s.Url);
     }
@@ -149,6 +150,9 @@ public class TrabajosOnline
         Assert.Equal(2, TowerManager.sInstance.mAltura);
         j.SoltarFuera();
         Assert.Contains("[mButtonMonedas]", j.Ver());
+        j.Hacer("click mButtonVideo", "wait 1");
+        j.SoltarFuera();
+        Assert.DoesNotContain("[mButtonMonedas]", j.Ver());
         j.Hacer("click mButtonSkip", "wait 4");
 
         Assert.Contains("== mUIInfoRondaAnterior", j.Ver());
@@ -162,12 +166,22 @@ public class TrabajosOnline
         Quaternion antes = Camera.main.transform.rotation;
         j.Hacer("click mButtonDer", "wait 1");
         Assert.NotEqual(antes, Camera.main.transform.rotation);
+        // below zero yaw, a step right turns 15 degrees back
+        j.Hacer("click mButtonIzq", "wait 1", "click mButtonIzq", "wait 1", "click mButtonIzq", "wait 1");
+        float izquierda = Camera.main.transform.rotation.eulerAngles.y;
+        j.Hacer("click mButtonDer", "wait 1");
+        Assert.Equal(15f, (Camera.main.transform.rotation.eulerAngles.y - izquierda + 540) % 360 - 180, 1);
         rival.VerDetalle();
         j.Hacer("wait 1");
         Assert.True(CameraController.sInstance.mCameraDetalle.enabled);
         j.Hacer("click mButtonOK", "wait 2");
         Assert.Contains("== mUIMultiplayerIndividual", j.Ver());
         Assert.False(rival.gameObject.activeInHierarchy);
+        // the online retry hid the coin button; an offline game over shows it again
+        j.Hacer("click mButtonVolver", "wait 2", "click mButtonVolver", "wait 1", "click mButtonJugar", "wait 2");
+        j.SoltarSobreLaTorre(0.5f);
+        j.SoltarFuera();
+        Assert.Contains("[mButtonMonedas]", j.Ver());
     }
 
     [Fact]
