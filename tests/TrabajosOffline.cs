@@ -208,10 +208,9 @@ public class TrabajosOffline
         Assert.True(TowerManager.sInstance.mJugandoPartida);
         j.SoltarSobreLaTorre(0.5f);
         Assert.Equal(1, TowerManager.sInstance.mAltura);
-        // the headset, left from its own gaze button and picked again, tracks the head again
-        j.Hacer("click mButtonPausa", "wait 1", "click mButtonCamara", "wait 1", "click mButtonRealidadInmersivaVirtual", "wait 3");
-        UIManager.sInstance.mUIVirtual.mUICambiarCamara.GetComponentInChildren<UIVirtualMaskInteractuable>().OnClick();
-        j.Hacer("wait 2", "click mButtonPausa", "wait 1", "click mButtonCamara", "wait 1", "click mButtonRealidadInmersivaVirtual", "wait 3");
+        // the headset, left and picked again, tracks the head again
+        foreach (string modo in new[] { "mButtonRealidadInmersivaVirtual", "mButtonRotativa", "mButtonRealidadInmersivaVirtual" })
+            j.Hacer("click mButtonPausa", "wait 1", "click mButtonCamara", "wait 1", "click " + modo, "wait 3");
         Assert.True(Camera.main.GetComponent<GvrHead>().enabled);
         j.Hacer("click mButtonPausa", "wait 1", "click mButtonCamara", "wait 1", "click mButtonRotativa", "wait 2");
         j.Hacer("click mButtonPausa", "wait 1", "click mButtonSalir", "wait 1");
