@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Boomlagoon.JSON;
 
 public class WWWManager : MonoBehaviour
@@ -203,7 +204,7 @@ public class WWWManager : MonoBehaviour
         json.Add("id", UserManager.mUserInternalID.ToString());
         json.Add("key", partida.ToString());
         json.Add("p", puntuacion.ToString());
-        json.Add("tim", tiempos.ToString());
+        json.Add("tim", tiempos.ToString(CultureInfo.InvariantCulture));
         json.Add("alt", altura.ToString());
         json.Add("per", perfectos.ToString());
         JSONArray vector = new JSONArray();
