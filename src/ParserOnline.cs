@@ -348,7 +348,8 @@ public class PartidaOnline : System.IComparable
             inclinacionPlano = 20 + inclinacionPlano;
         }
 
-        if (mutiplicadorDepre == partidasJugadas)
+        // Guards the division below by zero: the value it subtracts.
+        if (mutiplicadorDepre == UnityEngine.Mathf.Clamp(partidasJugadas, 1, 10) / 3)
         {
             mutiplicadorDepre += 0.1f;
         }

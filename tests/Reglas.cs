@@ -85,6 +85,7 @@ public class Reglas
     [InlineData("abcdefg1h2", 1, 500, 21, 19, 3f, 3f)]
     [InlineData("3bcdefghij", 0, 29, 500, 20, 3f, 3f)]
     [InlineData("ab1de24hi3", 12, 35, 500, 11, 4f, 8f)]
+    [InlineData("4bcdefghij", 1, 31, 500, 19, 3f, 3f)]
     public void PartidaOnline_ElNivelSaleDeLaClaveYLasRondas(string key, int rondas, int tormenta, int viento, int cambioATorre, float velocidad, float maxima)
     {
         var p = new PartidaOnline(key, "n", 4, rondas, false, true, TIPO_PARTIDA.ALTURA, 90, TipoCamera.FIJA, new List<UsuarioOnline>());
