@@ -32,7 +32,7 @@ public class CameraRealidadInmersiva : CameraBase
 	/// </summary>
 	public override void Reiniciar()
 	{
-		mNumpisos = 0;
+		mNumpisos = TowerManager.sInstance.mListEdificios.Count;
 		OnEnable();
 	}
 

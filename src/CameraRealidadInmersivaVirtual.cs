@@ -12,7 +12,7 @@ public class CameraRealidadInmersivaVirtual : CameraRealidadInmersiva
 	
 	public override void Reiniciar()
 	{
-		mNumpisos = 0;
+		mNumpisos = TowerManager.sInstance.mListEdificios.Count;
 		OnEnable();
 	}
 
@@ -163,7 +163,7 @@ public class CameraRealidadInmersivaVirtual : CameraRealidadInmersiva
 		{
 			ClickButton()();
 		}
-		else
+		else if (UIManager.sInstance.mUIVirtual.mCurrentInteractuable != null)
 		{
 			UIManager.sInstance.mUIVirtual.mCurrentInteractuable.OnClick();
 		}

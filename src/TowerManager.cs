@@ -316,9 +316,11 @@ public class TowerManager : MonoBehaviour
                 UIManager.sInstance.ShowTutorial(7);
                 break;
             case 9:
+                mIsTutorial = false;
                 UIManager.sInstance.ShowTutorial(9);
                 break;
             case 12:
+                mIsTutorial = false;
                 UIManager.sInstance.ShowTutorial(12);
                 break;
             default:
@@ -1060,7 +1062,11 @@ public class TowerManager : MonoBehaviour
             
             WWWManager.sInstance.EnviarPuntuacionPartida(key, puntuacion, tiempo, altura, perfectos, data, (res) =>
             {
-                PartidaCurrentBorrarPendiente();
+                // With no answer the round stays saved for the next start.
+                if (!string.IsNullOrEmpty(res))
+                {
+                    PartidaCurrentBorrarPendiente();
+                }
             });
         }
     }

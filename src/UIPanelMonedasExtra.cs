@@ -64,9 +64,11 @@ public class UIPanelMonedasExtra : UIPanel {
 
     public override void OnInit() {
         base.OnInit();
-		// Play is paused while the shop is open and the earlier state is put back on leaving.
+		// Play and its clock are paused while the shop is open and the earlier state is put back
+		// on leaving.
 		mEstabaJugandoEnPartida = TowerManager.sInstance.mJugandoPartida;
 		TowerManager.sInstance.mJugandoPartida = false;
+		if (mEstabaJugandoEnPartida) UIManager.sInstance.mUIPanelInGame.OnPauseContadorTiempo();
 		mButtonTwitter.gameObject.SetActive (false);
 		if (UserManager.mExtraRecompensas.ContainsKey ("AppLOTB")) {
 			mButtonLOTB.gameObject.SetActive (false);
@@ -146,6 +148,7 @@ public class UIPanelMonedasExtra : UIPanel {
 			UserManager.SetExtraUsuario ();
 		}
 		TowerManager.sInstance.mJugandoPartida = mEstabaJugandoEnPartida;
+		if (mEstabaJugandoEnPartida) UIManager.sInstance.mUIPanelInGame.OnContinueContadorTiempo();
 	}
 
 	private void OnClickButtonCompra1() {

@@ -148,8 +148,10 @@ public class UIPanelPausa : UIPanel
             WWWManager.sInstance.EnviarPuntuacionPartida(TowerManager.sInstance.mKeyPartidaOnline, TowerManager.sInstance.mPuntuacion,
                 TowerManager.sInstance.mTiempo, TowerManager.sInstance.mAltura, TowerManager.sInstance.mPerfectos, tubicaciones, (string res) =>
                 {
-                    // The response is not checked; any reply clears the pending flag and opens the
-                    // match screen.
+                    // Any reply clears the pending flag and opens the match screen. A round with no
+                    // answer is saved for the next start; one sent drops any copy saved on a pause.
+                    if (string.IsNullOrEmpty(res)) TowerManager.sInstance.PartidaCurrentIsPendienteEnviar();
+                    else TowerManager.sInstance.PartidaCurrentBorrarPendiente();
                     TowerManager.sInstance.mPartidaIsPendienteEnviar = false;
                     UIManager.sInstance.mUIPanelCargando.Ocultar();
 

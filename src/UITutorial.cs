@@ -242,7 +242,9 @@ public class UITutorial : MonoBehaviour
             else
             {
                // Started on UIManager because this object is deactivated inside the coroutine,
-               // which would stop a coroutine it ran itself.
+               // which would stop a coroutine it ran itself. The texts are done with, so a tap
+               // before the next bubble's texts arrive does nothing.
+               mCurrentTextTutorial = null;
                UIManager.sInstance.StartCoroutine(HiddenTutorial());                
             }
         }

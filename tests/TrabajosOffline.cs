@@ -109,6 +109,13 @@ public class TrabajosOffline
         k.Hacer("wait 92");
         Assert.Contains("== mUIGameOver", k.Ver());
         Assert.Equal(T("FIN_DEL_TIEMPO"), k.Texto("mTextTitulo"));
+
+        // the clock of level 8 (120 seconds) stops while the coin shop is open
+        var m = new Juego(Juego.Jugador(nivelesSuperados: 8));
+        m.Hacer("click mButtonJugar", "wait 2");
+        m.SoltarSobreLaTorre(0.5f);
+        m.Hacer("click mBUttonMonedas", "wait 125", "click mButtonVolver", "wait 1");
+        Assert.DoesNotContain("== mUIGameOver", m.Ver());
     }
 
     [Fact]
@@ -185,6 +192,19 @@ public class TrabajosOffline
         Assert.DoesNotContain("mUIPanelNiveles", j.Ver());
         Assert.Equal("10", j.Texto("mTextPuntuacionObjetivo"));
         Assert.Equal(2, TowerManager.sInstance.mNivelOffline.mId);
+
+        // the tutorial played again and left half way does not carry over to level 9
+        var k = new Juego(Juego.Jugador(nivelesSuperados: 9));
+        k.Hacer("click mButtonNiveles", "wait 1", "click mButton 1", "wait 3");
+        for (int vez = 0; vez < 2; vez++)
+        {
+            for (int i = 0; i < 5 && k.Ver().Contains("== mUITutorial"); i++) k.Hacer("click mButton", "wait 1");
+            if (vez == 0) k.Hacer("wait 1", "click mButtonPausa", "wait 1", "click mButtonSalir", "wait 1", "click mButtonJugar", "wait 3");
+        }
+        Assert.Equal(9, TowerManager.sInstance.mNivelOffline.mId);
+        k.SoltarSobreLaTorre(0.5f);
+        k.SoltarFuera();
+        Assert.Contains("== mUIGameOver", k.Ver());
     }
 
     [Fact]
@@ -212,6 +232,7 @@ public class TrabajosOffline
         foreach (string modo in new[] { "mButtonRealidadInmersivaVirtual", "mButtonRotativa", "mButtonRealidadInmersivaVirtual" })
             j.Hacer("click mButtonPausa", "wait 1", "click mButtonCamara", "wait 1", "click " + modo, "wait 3");
         Assert.True(Camera.main.GetComponent<GvrHead>().enabled);
+        Assert.Equal(1, CameraController.sInstance.mCameraRealidadInmersivaVirtual.mNumpisos);
         j.Hacer("click mButtonPausa", "wait 1", "click mButtonCamara", "wait 1", "click mButtonRotativa", "wait 2");
         j.Hacer("click mButtonPausa", "wait 1", "click mButtonSalir", "wait 1");
         Assert.Contains("== mUIPanelInicio", j.Ver());

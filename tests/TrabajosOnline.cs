@@ -201,6 +201,18 @@ public class TrabajosOnline
         Assert.Equal(puntos.ToString(), Fila(s, key, "idana01")["pr"].ToString());
         Assert.Equal(4, Fila(s, key, "idana01")["dat"].AsArray().Count);
         Assert.False(PlayerPrefs.HasKey("PendienteSubir"));
+
+        // a round skipped while the server does not answer is kept too, until a start can send it
+        string otra = Partida(s, "SinRed", "idana01", "rival0001");
+        JugarRonda(j, "SinRed", 2);
+        j.SoltarFuera();
+        puntos = TowerManager.sInstance.mPuntuacion;
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
+        j.Hacer("click mButtonSkip", "wait 2", "quit");
+        new Juego(j.Carpeta).Hacer("wait 1", "quit");
+        new Juego(j.Carpeta, s.Url);
+        EngineLoop.Wait(1);
+        Assert.Equal(puntos.ToString(), Fila(s, otra, "idana01")["pr"].ToString());
     }
 
     [Fact]
