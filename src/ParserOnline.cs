@@ -354,8 +354,8 @@ public class PartidaOnline : System.IComparable
             mutiplicadorDepre += 0.1f;
         }
 
-        // Clamp returns int, so clamp/3 truncates. Example: '4' at 4, 6 rounds: 2 + 4/(4-2) = 4. A
-        // zero denominator gives Infinity or NaN in float, not an exception.
+        // Clamp returns int, so clamp/3 truncates. Example: '4' at 4, 6 rounds: 2 + 4/(4-2) = 4. The
+        // guard above keeps the denominator from being zero.
         mutiplicadorDepre = 2 + (mutiplicadorDepre / (mutiplicadorDepre - UnityEngine.Mathf.Clamp(partidasJugadas, 1, 10) / 3));
         // partidasJugadas/10 is integer, so the factor is 1 below 10 rounds and 2 from 10 to 19.
         frecuenciaVariacion = mutiplicadorDepre * (1 + partidasJugadas / 10);
