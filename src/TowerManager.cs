@@ -1071,6 +1071,23 @@ public class TowerManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The server's answer to the round just sent, which is no longer pending: with no answer the
+    /// round is saved for the next start; once sent, any copy saved on a pause is dropped.
+    /// </summary>
+    public void PartidaCurrentEnviada(string res)
+    {
+        if (string.IsNullOrEmpty(res))
+        {
+            PartidaCurrentIsPendienteEnviar();
+        }
+        else
+        {
+            PartidaCurrentBorrarPendiente();
+        }
+        mPartidaIsPendienteEnviar = false;
+    }
+
     public void PartidaCurrentBorrarPendiente()
     {
         PlayerPrefs.DeleteKey("PendienteSubir");

@@ -276,12 +276,8 @@ public class UIPanelGameOver : UIPanel {
                                                          (res) =>
                                                             {
                                                                 // The pending-send flag clears only after the server
-                                                                // replies. Until then the loading screen stays up. A round
-                                                                // with no answer is saved for the next start; one sent drops
-                                                                // any copy saved when the game was paused.
-                                                                if (string.IsNullOrEmpty(res)) TowerManager.sInstance.PartidaCurrentIsPendienteEnviar();
-                                                                else TowerManager.sInstance.PartidaCurrentBorrarPendiente();
-                                                                TowerManager.sInstance.mPartidaIsPendienteEnviar = false;
+                                                                // replies. Until then the loading screen stays up.
+                                                                TowerManager.sInstance.PartidaCurrentEnviada(res);
                                                                 UIManager.sInstance.mUIPanelCargando.Ocultar();
                                                                 UIManager.sInstance.GoToMultiplayerPartida(TowerManager.sInstance.mKeyPartidaOnline);
                                                                 UIManager.sInstance.mUIPanelInGame.SetContadorMonedas();

@@ -148,11 +148,8 @@ public class UIPanelPausa : UIPanel
             WWWManager.sInstance.EnviarPuntuacionPartida(TowerManager.sInstance.mKeyPartidaOnline, TowerManager.sInstance.mPuntuacion,
                 TowerManager.sInstance.mTiempo, TowerManager.sInstance.mAltura, TowerManager.sInstance.mPerfectos, tubicaciones, (string res) =>
                 {
-                    // Any reply clears the pending flag and opens the match screen. A round with no
-                    // answer is saved for the next start; one sent drops any copy saved on a pause.
-                    if (string.IsNullOrEmpty(res)) TowerManager.sInstance.PartidaCurrentIsPendienteEnviar();
-                    else TowerManager.sInstance.PartidaCurrentBorrarPendiente();
-                    TowerManager.sInstance.mPartidaIsPendienteEnviar = false;
+                    // Any reply clears the pending flag and opens the match screen.
+                    TowerManager.sInstance.PartidaCurrentEnviada(res);
                     UIManager.sInstance.mUIPanelCargando.Ocultar();
 
                     UIManager.sInstance.GoToMultiplayerPartida(TowerManager.sInstance.mKeyPartidaOnline);

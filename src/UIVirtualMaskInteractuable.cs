@@ -121,11 +121,8 @@ public class UIVirtualMaskInteractuable : MonoBehaviour {
                             TowerManager.sInstance.mAltura, TowerManager.sInstance.mPerfectos, mPosiciones, (string res) =>
                         {
                             // The pending flag is cleared only in the callback, so it stays set if
-                            // the request never answers. A round with no answer is saved for the
-                            // next start; one sent drops any copy saved on a pause.
-                            if (string.IsNullOrEmpty(res)) TowerManager.sInstance.PartidaCurrentIsPendienteEnviar();
-                            else TowerManager.sInstance.PartidaCurrentBorrarPendiente();
-                            TowerManager.sInstance.mPartidaIsPendienteEnviar = false;
+                            // the request never answers.
+                            TowerManager.sInstance.PartidaCurrentEnviada(res);
                             UIManager.sInstance.mUIPanelCargando.Ocultar();
                             UIManager.sInstance.GoToMultiplayerPartida(TowerManager.sInstance.mKeyPartidaOnline);
                             UIManager.sInstance.mUIPanelInGame.SetContadorMonedas();

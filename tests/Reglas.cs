@@ -227,6 +227,9 @@ public class Reglas
         var j = new Juego(Juego.Jugador(monedas: 30, nivelesSuperados: 8));
         j.Hacer("click mButtonJugar", "wait 2");
         j.SoltarSobreLaTorre(0.5f);
+        // the clock stops while the coin shop is open
+        j.Hacer("click mBUttonMonedas", "wait 125", "click mButtonVolver", "wait 1");
+        Assert.DoesNotContain("== mUIGameOver", j.Ver());
         var tm = TowerManager.sInstance;
         j.SoltarFuera();
         Assert.Equal(T("REINTENTAR"), j.Texto("mTextTitulo", "mUIGameOver"));

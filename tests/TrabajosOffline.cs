@@ -109,13 +109,6 @@ public class TrabajosOffline
         k.Hacer("wait 92");
         Assert.Contains("== mUIGameOver", k.Ver());
         Assert.Equal(T("FIN_DEL_TIEMPO"), k.Texto("mTextTitulo"));
-
-        // the clock of level 8 (120 seconds) stops while the coin shop is open
-        var m = new Juego(Juego.Jugador(nivelesSuperados: 8));
-        m.Hacer("click mButtonJugar", "wait 2");
-        m.SoltarSobreLaTorre(0.5f);
-        m.Hacer("click mBUttonMonedas", "wait 125", "click mButtonVolver", "wait 1");
-        Assert.DoesNotContain("== mUIGameOver", m.Ver());
     }
 
     [Fact]
