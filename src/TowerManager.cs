@@ -1015,11 +1015,11 @@ public class TowerManager : MonoBehaviour
     {
         if (mIsPartidaOnline && mPartidaIsPendienteEnviar)
         {
-            JSONArray json_heights = new JSONArray();
+            JSONArray jsonPisos = new JSONArray();
             foreach (PisoTorreInfo f in sInstance.mMementoTorre.mDatos)
             {
-                json_heights.Add(f.mPostion.x);
-                json_heights.Add((float)f.mTipo);
+                jsonPisos.Add(f.mPostion.x);
+                jsonPisos.Add((float)f.mTipo);
             }
             PlayerPrefs.SetInt("PendienteSubir", 1);
             PlayerPrefs.SetString("PendienteKey", sInstance.mKeyPartidaOnline);
@@ -1027,7 +1027,7 @@ public class TowerManager : MonoBehaviour
             PlayerPrefs.SetFloat("PendienteTiempo", sInstance.mTiempo);
             PlayerPrefs.SetInt("PendienteAltura", sInstance.mAltura);
             PlayerPrefs.SetInt("PendientePerfectos", sInstance.mPerfectos);
-            PlayerPrefs.SetString("PendienteData", json_heights.ToString());
+            PlayerPrefs.SetString("PendienteData", jsonPisos.ToString());
             PlayerPrefs.Save();
         }
     }
@@ -1051,10 +1051,10 @@ public class TowerManager : MonoBehaviour
             string sPendienteData = PlayerPrefs.GetString("PendienteData");
             List<float> data = new List<float>();
 
-            JSONArray fs = JSONArray.Parse(sPendienteData);
-            if (fs != null)
+            JSONArray jsonPisos = JSONArray.Parse(sPendienteData);
+            if (jsonPisos != null)
             {
-                foreach (JSONValue f in fs)
+                foreach (JSONValue f in jsonPisos)
                 {
                     data.Add((float)f.Number);
                 }
