@@ -338,7 +338,7 @@ public class Grua : MonoBehaviour
 	public void ReconstruirGrua()
 	{
 		// movemos las piezas a lo alto de la grua pero siempre por encima del mBase
-		float mJere = 0f;
+		float indicePieza = 0f;
 		// Each piece is stacked one piece height above the one before, starting 0.8 above the
 		// base.
 		Vector3 reposicion = new Vector3(0, mAlturaAmpliacion, 0);
@@ -349,9 +349,9 @@ public class Grua : MonoBehaviour
 			// Pieces are made kinematic so physics does not scatter them while they are being
 			// repositioned.
 			mPiezasGrua[c].mRigidBody.isKinematic = true;
-			mPiezasGrua[c].transform.localPosition = mBase.transform.localPosition + (mJere * reposicion) + diferenciaPosBase;
+			mPiezasGrua[c].transform.localPosition = mBase.transform.localPosition + (indicePieza * reposicion) + diferenciaPosBase;
 			mPiezasGrua[c].transform.localRotation = Quaternion.identity;
-			mJere++;
+			indicePieza++;
 		}
 
 		// destruimos el edificio actual
