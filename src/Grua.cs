@@ -236,26 +236,26 @@ public class Grua : MonoBehaviour
 	{
 		if (mIsPrimeraPieza == false)
 		{
-			Vector3 mPosActual = mRigidbodyParteMovil.transform.position;
+			Vector3 posActual = mRigidbodyParteMovil.transform.position;
 
 			// The moving part switches direction when it comes within 1 unit of either end.
-			if (Vector3.Distance(mPosActual, mTopeCabina.position) < 1)
+			if (Vector3.Distance(posActual, mTopeCabina.position) < 1)
 				mMoverCaraIzquierda = true;
-			else if (Vector3.Distance(mPosActual, mTopePunta.position) < 1)
+			else if (Vector3.Distance(posActual, mTopePunta.position) < 1)
 				mMoverCaraIzquierda = false;
 
 			if (mMoverCaraIzquierda)
 			{
 				// compensamos el movimento con velocidad constante en la dir correcta
-				Vector3 velocidadFinal = mTopePunta.position - mPosActual;
+				Vector3 velocidadFinal = mTopePunta.position - posActual;
 				// This is a constant step per physics tick along the line to the target end. For
 				// example, with a speed of 5 the step is 0.05 units per fixed step.
-				mRigidbodyParteMovil.MovePosition(mPosActual + (velocidadFinal.normalized * mVelocidadActual / 100));
+				mRigidbodyParteMovil.MovePosition(posActual + (velocidadFinal.normalized * mVelocidadActual / 100));
 			}
 			else
 			{
-				Vector3 velocidadFinal = mTopeCabina.position - mPosActual;
-				mRigidbodyParteMovil.MovePosition(mPosActual + (velocidadFinal.normalized * mVelocidadActual / 100));
+				Vector3 velocidadFinal = mTopeCabina.position - posActual;
+				mRigidbodyParteMovil.MovePosition(posActual + (velocidadFinal.normalized * mVelocidadActual / 100));
 			}
 		}
 	}
@@ -433,13 +433,13 @@ public class Grua : MonoBehaviour
 
 		// The building is placed one unit below mPosInicio, along its up axis, expressed in the
 		// crane's local space.
-		Vector3 mPosEdificio = -(transform.InverseTransformDirection(mPosInicio.transform.up*1));
+		Vector3 posEdificio = -(transform.InverseTransformDirection(mPosInicio.transform.up*1));
 
-		GameObject mCopia = Instantiate(prefab.gameObject) as GameObject;
-		mCopia.transform.SetParent(mPosInicio.transform);
-		mCopia.transform.localPosition = mPosEdificio;
-		mCopia.transform.localRotation = Quaternion.identity;
-		mCurrentEdificio = mCopia.GetComponent<Edificio>();
+		GameObject copia = Instantiate(prefab.gameObject) as GameObject;
+		copia.transform.SetParent(mPosInicio.transform);
+		copia.transform.localPosition = posEdificio;
+		copia.transform.localRotation = Quaternion.identity;
+		mCurrentEdificio = copia.GetComponent<Edificio>();
 		if (mCurrentEdificio == null)
 		{
 			Debug.LogWarning("#SacarNuevoEdificioBase mCurrentEdificio NULL");
@@ -513,8 +513,8 @@ public class Grua : MonoBehaviour
 		// Rigidbodies are only toggled when the state actually changes.
 		if (mIsFisicasActivadas != fisicasActivadas)
 		{
-			Rigidbody[] mRigidbodysGrua = GetComponentsInChildren<Rigidbody>();
-			foreach (Rigidbody rigi in mRigidbodysGrua)
+			Rigidbody[] rigidbodysGrua = GetComponentsInChildren<Rigidbody>();
+			foreach (Rigidbody rigi in rigidbodysGrua)
 			{
 				rigi.isKinematic = !fisicasActivadas;
 			}

@@ -10,12 +10,12 @@ public class Plano : MonoBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        Edificio mEdificio = collision.gameObject.GetComponent<Edificio>();
-        if(mEdificio != null)
+        Edificio edificio = collision.gameObject.GetComponent<Edificio>();
+        if(edificio != null)
         {
             // The first building may touch this plane. Any other building that touches it ends the
             // round.
-            if (mEdificio.mIsPrimeraPieza == false)
+            if (edificio.mIsPrimeraPieza == false)
             {
                 Grua.sInstance.FallidoEdificio();
             }
