@@ -376,7 +376,7 @@ public class Grua : MonoBehaviour
 			// subimos la viga la altura de una pieza
 			mParteTravesal.transform.localPosition = new Vector3(mParteTravesal.transform.localPosition.x, mParteTravesal.transform.localPosition.y + mAlturaAmpliacion, mParteTravesal.transform.localPosition.z);
 			// plantilla para añadir nueva pieza de columna de la grua
-			GameObject copia = Instantiate(mParteUltimaColumna) as GameObject;
+			GameObject copia = Instantiate(mParteUltimaColumna);
 			copia.transform.SetParent(mPartePadreColumnas.transform);
 			copia.transform.localPosition = new Vector3(mParteUltimaColumna.transform.localPosition.x,
 					mParteUltimaColumna.transform.localPosition.y + mAlturaAmpliacion,
@@ -435,7 +435,7 @@ public class Grua : MonoBehaviour
 		// crane's local space.
 		Vector3 posEdificio = -(transform.InverseTransformDirection(mPosInicio.transform.up*1));
 
-		GameObject copia = Instantiate(prefab.gameObject) as GameObject;
+		GameObject copia = Instantiate(prefab.gameObject);
 		copia.transform.SetParent(mPosInicio.transform);
 		copia.transform.localPosition = posEdificio;
 		copia.transform.localRotation = Quaternion.identity;
