@@ -10,7 +10,7 @@ public class Viento : MonoBehaviour {
 
     // Each time the wind is switched on; OnDisable undoes it.
     void OnEnable () {
-        StartCoroutine(CorruotineViento());
+        StartCoroutine(CorrutinaViento());
     }
 
     void OnDisable()
@@ -19,7 +19,7 @@ public class Viento : MonoBehaviour {
         TowerManager.sInstance.mFuerzaViento = 0;
     }
 
-    IEnumerator CorruotineViento()
+    IEnumerator CorrutinaViento()
     {
         while(true)
         {
