@@ -41,7 +41,6 @@ public class Tormenta : MonoBehaviour {
     {
 
         //Primero cambiamos el skybox a uno con tormenta
-        Material original = RenderSettings.skybox;
         RenderSettings.skybox = mSkyBox;
 
         /*Lanzamos el sonido de la lluhvia de forma ambiental*/
