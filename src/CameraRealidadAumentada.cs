@@ -86,8 +86,7 @@ public class CameraRealidadAumentada : CameraBase
 
 		// Passing true also collects inactive children; the two named transforms are kept because
 		// they are the anchors the tower is parented to.
-		Transform[] ob = mObjectVuforiaTarget.GetComponentsInChildren<Transform>(true);
-		foreach (Transform t in ob)
+		foreach (Transform t in mObjectVuforiaTarget.GetComponentsInChildren<Transform>(true))
 		{
 			if (!t.name.Equals("VuforiaTarget3D") && !t.name.Equals("VuforiaTargetHijo"))
 				Destroy(t.gameObject);
@@ -117,13 +116,11 @@ public class CameraRealidadAumentada : CameraBase
 	/// </summary>
 	public void LimpiarVuforia()
 	{
-		Edificio[] ob = TowerManager.sInstance.GetComponentsInChildren<Edificio>();
-		foreach (Edificio t in ob)
+		foreach (Edificio t in TowerManager.sInstance.GetComponentsInChildren<Edificio>())
 		{
 			Destroy(t.gameObject);
 		}
-		TorreRival[] ob2 = TowerManager.sInstance.mPosTorresJugadores.ToArray();
-		foreach (TorreRival t in ob2)
+		foreach (TorreRival t in TowerManager.sInstance.mPosTorresJugadores)
 		{
 			t.gameObject.SetActive(false);
 		}
