@@ -336,10 +336,10 @@ public class CameraRealidadAumentada : CameraBase
 		{
 			t.enabled = true;
 		}
-		Plano color = objecto.GetComponentInChildren<Plano>(true);
-		if (color != null)
+		Plano plano = objecto.GetComponentInChildren<Plano>(true);
+		if (plano != null)
 		{
-			color.GetComponent<MeshRenderer>().enabled = false;
+			plano.GetComponent<MeshRenderer>().enabled = false;
 		}
 	}
 
