@@ -187,7 +187,7 @@ public class CameraRealidadAumentada : CameraBase
 		UIManager.sInstance.mUIPanelInGame.mButtonVuforiaRotate.gameObject.SetActive(false);
 		UIManager.sInstance.mUIPanelInGame.mButtonVuforiaQuitarBase.gameObject.SetActive(false);
 
-		// Reports a detected-from-not-found change so the tracking handler runs its found logic
+		// Reports a change from detected to not found, so the tracking handler runs its lost logic
 		// once on enable.
 		mTrackbleEventHandlerVuforia.OnTrackableStateChanged(TrackableBehaviour.Status.DETECTED,
 			TrackableBehaviour.Status.NOT_FOUND);
