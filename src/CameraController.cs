@@ -396,30 +396,30 @@ public class CameraController : MonoBehaviour
                 // Outside the detail view, a right step turns the view 15 degrees of yaw, capped
                 // at 30. A yaw above 200 is one that left steps took below zero, read as negative.
                 Quaternion targetRotation = Quaternion.Euler(0, 15, 0) * transform.rotation;
-                Vector3 a = targetRotation.eulerAngles;
-                if (a.y > 200) a.y -= 360;
-                a.y = Mathf.Clamp(a.y, -15, 30);
-                targetRotation.eulerAngles = a;
+                Vector3 angulos = targetRotation.eulerAngles;
+                if (angulos.y > 200) angulos.y -= 360;
+                angulos.y = Mathf.Clamp(angulos.y, -15, 30);
+                targetRotation.eulerAngles = angulos;
                 MoverCamaraA(transform.position, targetRotation, .5f);
 
             }
             else
             {
                 Quaternion targetRotation = Quaternion.Euler(0, -15, 0) * transform.rotation;
-                Vector3 a = targetRotation.eulerAngles;
+                Vector3 angulos = targetRotation.eulerAngles;
                 // eulerAngles yields yaw in [0, 360). A value above 200 means the turn wrapped
                 // below zero, so it is kept between 340 and 360. For example, 10 - 15 gives 355.
                 // Otherwise yaw stays within 0 to 30.
-                if (a.y > 200)
+                if (angulos.y > 200)
                 {
-                    a.y = Mathf.Clamp(a.y, 340, 360);
+                    angulos.y = Mathf.Clamp(angulos.y, 340, 360);
                 }
                 else
                 {
-                    a.y = Mathf.Clamp(a.y, 0, 30);
+                    angulos.y = Mathf.Clamp(angulos.y, 0, 30);
                 }
 
-                targetRotation.eulerAngles = a;
+                targetRotation.eulerAngles = angulos;
                 MoverCamaraA(transform.position, targetRotation, .5f);
 
             }
