@@ -86,13 +86,13 @@ public class CameraRealidadInmersiva : CameraBase
 
 		Vector3 rotationRate = Input.gyro.rotationRate;
 
-		float tPosx = 0f;
+		float tAlturaInclinacion = 0f;
 		// Offset grows with floor count and with tilt away from 0.25. Example: gravity.z = -0.5, 5
 		// floors: (5*4*0.25+10)/10 = 1.5, times -0.5*4 gives -3.
-		tPosx = tGravity.z * ((mNumpisos * tSensibilidadX * Mathf.Abs(Mathf.Abs(tGravity.z) - 0.25f) + 10f) / 10f) *
+		tAlturaInclinacion = tGravity.z * ((mNumpisos * tSensibilidadX * Mathf.Abs(Mathf.Abs(tGravity.z) - 0.25f) + 10f) / 10f) *
 		        tSensibilidadX;
 
-		float tPosy = mPosUsuarioPrimeraPieza.y + tPosx + (mNumpisos - 2) * mAlturaPiso.y + offset.y;
+		float tPosy = mPosUsuarioPrimeraPieza.y + tAlturaInclinacion + (mNumpisos - 2) * mAlturaPiso.y + offset.y;
 		// The camera is kept at least 1 unit high.
 		if (tPosy < 1)
 		{

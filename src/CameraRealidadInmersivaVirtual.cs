@@ -131,11 +131,11 @@ public class CameraRealidadInmersivaVirtual : CameraRealidadInmersiva
 
 		Vector3 rotationRate = Input.gyro.rotationRate;
 
-		float tPosx = 0f;
-		tPosx = tGravity.z * ((mNumpisos * tSensibilidadX * Mathf.Abs(Mathf.Abs(tGravity.z) - 0.25f) + 10f) / 10f) *
+		float tAlturaInclinacion = 0f;
+		tAlturaInclinacion = tGravity.z * ((mNumpisos * tSensibilidadX * Mathf.Abs(Mathf.Abs(tGravity.z) - 0.25f) + 10f) / 10f) *
 		        tSensibilidadX;
 
-		float tPosy = mPosUsuarioPrimeraPieza.y + tPosx + (mNumpisos - 2) * mAlturaPiso.y + offset.y;
+		float tPosy = mPosUsuarioPrimeraPieza.y + tAlturaInclinacion + (mNumpisos - 2) * mAlturaPiso.y + offset.y;
 		if (tPosy < 1)
 		{
 			tPosy = 1f;
