@@ -107,8 +107,7 @@ public class CameraRealidadInmersiva : CameraBase
 		{
 			rotacion = 0f;
 		}
-		Vector3 r = new Vector3(0f, rotacion, 0f);
-		transform.Rotate(r);
+		transform.Rotate(new Vector3(0f, rotacion, 0f));
 	}
 
 	/// <summary>

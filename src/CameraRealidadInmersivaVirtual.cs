@@ -150,8 +150,7 @@ public class CameraRealidadInmersivaVirtual : CameraRealidadInmersiva
 		{
 			rotacionY = 0f;
 		}
-		Vector3 r = new Vector3(0f, rotacionY, rotacionZ);
-		transform.Rotate(r);
+		transform.Rotate(new Vector3(0f, rotacionY, rotacionZ));
 	}
 
 	/// <summary>
