@@ -46,7 +46,7 @@ public class TorreRival : MonoBehaviour
             // The type is stored as a number and cast back to the enum.
             TIPO_EDIFICIO te = (TIPO_EDIFICIO)(int)uo.mDatosRondaAnterior[c + 1];
             Edificio prefab = Precargador.sInstance.getEdificioRandom(te);
-            Edificio edi = Instantiate(prefab) as Edificio;
+            Edificio edi = Instantiate(prefab);
             edi.OnInit(false, null);
             edi.mTipo = te;
             edi.gameObject.transform.parent = gameObject.transform;
