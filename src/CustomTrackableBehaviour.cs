@@ -10,7 +10,7 @@ ITrackableEventHandler
     #region PRIVATE_MEMBER_VARIABLES
     
     /// <summary>
-    /// Registers itself in Start, so state callbacks only ever arrive if a TrackableBehaviour sits
+    /// Registers itself in Start, so tracker callbacks only ever arrive if a TrackableBehaviour sits
     /// on the same object.
     /// </summary>
     private TrackableBehaviour mTrackableBehaviour;
@@ -36,8 +36,8 @@ ITrackableEventHandler
     void Start()
     {
         mIsTrackableNow = false;
-        // Without a TrackableBehaviour here no callbacks arrive, so the scene is never shown or
-        // hidden and mIsTrackableNow stays false.
+        // Without a TrackableBehaviour here no tracker callbacks arrive, so the scene is never shown
+        // and mIsTrackableNow stays false.
         mTrackableBehaviour = GetComponent<TrackableBehaviour>();
         if (mTrackableBehaviour)
         {
