@@ -34,8 +34,8 @@ public static class ParserOnline
                     foreach (KeyValuePair<string, JSONValue> v in val.Obj.ToArray())
                     {
                         JSONValue partida = v.Value;
-                        List<double> startPositionsX = new List<double>();
-                        List<double> startPositionsZ = new List<double>();
+                        List<double> datos = new List<double>();
+                        List<double> datosAnterior = new List<double>();
                         // These keys, and "ip", are read without a presence check. A value
                         // int.Parse cannot read throws and ends the whole parse.
                         string key = partida.Obj.GetString("k");
@@ -172,27 +172,27 @@ public static class ParserOnline
                         {
                             // "dat" fills the current-round data list and "data" the
                             // previous-round list, in that order in the UsuarioOnline constructor.
-                            JSONArray StartPositionsX = partida.Obj.GetArray("dat");
-                            if (StartPositionsX != null && StartPositionsX.Length > 0)
+                            JSONArray arrayDatos = partida.Obj.GetArray("dat");
+                            if (arrayDatos != null && arrayDatos.Length > 0)
                             {
-                                foreach (JSONValue val2 in StartPositionsX)
+                                foreach (JSONValue dato in arrayDatos)
                                 {
-                                    startPositionsX.Add(val2.Number);
+                                    datos.Add(dato.Number);
                                 }
                             }
                         }
                         if (partida.Obj.ContainsKey("data"))
                         {
-                            JSONArray StartPositionsZ = partida.Obj.GetArray("data");
-                            if (StartPositionsZ != null && StartPositionsZ.Length > 0)
+                            JSONArray arrayDatosAnterior = partida.Obj.GetArray("data");
+                            if (arrayDatosAnterior != null && arrayDatosAnterior.Length > 0)
                             {
-                                foreach (JSONValue val2 in StartPositionsZ)
+                                foreach (JSONValue dato in arrayDatosAnterior)
                                 {
-                                    startPositionsZ.Add((double)val2.Number);
+                                    datosAnterior.Add(dato.Number);
                                 }
                             }
                         }
-                        UsuarioOnline user = new UsuarioOnline(idUser, userNombre, tipo, userFecha, ordenUser, puntuacionUsuario, puntuacionAntUsuario, jugadasUser, ganadasUser, altura, alturaAnt, tiempo, tiempoAnt, perfectos, perfectosAnt, startPositionsX, startPositionsZ);
+                        UsuarioOnline user = new UsuarioOnline(idUser, userNombre, tipo, userFecha, ordenUser, puntuacionUsuario, puntuacionAntUsuario, jugadasUser, ganadasUser, altura, alturaAnt, tiempo, tiempoAnt, perfectos, perfectosAnt, datos, datosAnterior);
 
                         // Later rows only add the player; their match-level fields are ignored.
                         if (dic.ContainsKey(key))
