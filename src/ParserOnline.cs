@@ -290,77 +290,77 @@ public class PartidaOnline : System.IComparable
             }
         }
 
-        int puntMaxCuadrado = 1000;
-        int puntMaxTriangulo = 1000;
-        int puntMaxDepre = 10000;
+        int alturaObjetivo = 1000;
+        int perfectosObjetivo = 1000;
+        int puntuacionObjetivo = 10000;
         float limitePartida = limite;
 
         // Difficulty comes from where the digits '1' to '5' first appear in the key. IndexOf gives
         // -1 when a digit is absent, which always takes the first branch below.
-        int desplazmientoX = mKey.IndexOf('1');
-        int desplazmientoZ = mKey.IndexOf('2');
-        int inclinacionPlano = mKey.IndexOf('3');
-        float mutiplicadorDepre = mKey.IndexOf('4');
-        float frecuenciaVariacion = mKey.IndexOf('5');
+        int tormenta = mKey.IndexOf('1');
+        int viento = mKey.IndexOf('2');
+        int cambioATorre = mKey.IndexOf('3');
+        float velocidadInicial = mKey.IndexOf('4');
+        float maxVelocidad = mKey.IndexOf('5');
 
-        if (desplazmientoX < mKey.Length * 0.4)  //El indice se sale del limite de [0.. 40%]
+        if (tormenta < mKey.Length * 0.4)  //El indice se sale del limite de [0.. 40%]
         {
-            // Example: key length 10, '1' at 2, '2' at 5, 3 rounds: 2 < 4, and 5*3 is odd, so X =
-            // 30-5 = 25 and Z = 500.
-            if ((desplazmientoZ * partidasJugadas) % 2 == 0)
+            // Example: key length 10, '1' at 2, '2' at 5, 3 rounds: 2 < 4, and 5*3 is odd, so tormenta =
+            // 30-5 = 25 and viento = 500.
+            if ((viento * partidasJugadas) % 2 == 0)
             {
-                desplazmientoX = 30 + desplazmientoZ;
+                tormenta = 30 + viento;
             }
             else
             {
-                desplazmientoX = 30 - desplazmientoZ;
+                tormenta = 30 - viento;
             }
-            desplazmientoZ = 500;
+            viento = 500;
         }
-        else if (desplazmientoX * partidasJugadas > mKey.Length * 0.6)
+        else if (tormenta * partidasJugadas > mKey.Length * 0.6)
         {
-            if (desplazmientoZ % 2 == 0)
+            if (viento % 2 == 0)
             {
-                desplazmientoZ = 30 + desplazmientoZ;
+                viento = 30 + viento;
             }
             else
             {
-                desplazmientoZ = 30 - desplazmientoZ;
+                viento = 30 - viento;
             }
-            desplazmientoX = 500;
+            tormenta = 500;
         }
 
         // Guards the division by zero. The division is integer: index 7, 3 rounds gives 7/3 = 2,
         // even, so 20-7 = 13.
         if (partidasJugadas != 0)
         {
-            if ((inclinacionPlano/(partidasJugadas)) % 2 == 0)
+            if ((cambioATorre/(partidasJugadas)) % 2 == 0)
             {
-                inclinacionPlano = 20 - inclinacionPlano;
+                cambioATorre = 20 - cambioATorre;
             }
             else
             {
-                inclinacionPlano = 20 + inclinacionPlano;
+                cambioATorre = 20 + cambioATorre;
             }
         }
         else
         {
-            inclinacionPlano = 20 + inclinacionPlano;
+            cambioATorre = 20 + cambioATorre;
         }
 
         // Guards the division below by zero: the value it subtracts.
-        if (mutiplicadorDepre == UnityEngine.Mathf.Clamp(partidasJugadas, 1, 10) / 3)
+        if (velocidadInicial == UnityEngine.Mathf.Clamp(partidasJugadas, 1, 10) / 3)
         {
-            mutiplicadorDepre += 0.1f;
+            velocidadInicial += 0.1f;
         }
 
         // Clamp returns int, so clamp/3 truncates. Example: '4' at 4, 6 rounds: 2 + 4/(4-2) = 4. The
         // guard above keeps the denominator from being zero.
-        mutiplicadorDepre = 2 + (mutiplicadorDepre / (mutiplicadorDepre - UnityEngine.Mathf.Clamp(partidasJugadas, 1, 10) / 3));
+        velocidadInicial = 2 + (velocidadInicial / (velocidadInicial - UnityEngine.Mathf.Clamp(partidasJugadas, 1, 10) / 3));
         // partidasJugadas/10 is integer, so the factor is 1 below 10 rounds and 2 from 10 to 19.
-        frecuenciaVariacion = mutiplicadorDepre * (1 + partidasJugadas / 10);
+        maxVelocidad = velocidadInicial * (1 + partidasJugadas / 10);
 
-        mNivel = new Level(7, nombre, puntMaxCuadrado, puntMaxTriangulo, puntMaxDepre, limitePartida, inclinacionPlano, mutiplicadorDepre, 0.15f, frecuenciaVariacion, 0, (int)tipo, desplazmientoX, desplazmientoZ);
+        mNivel = new Level(7, nombre, alturaObjetivo, perfectosObjetivo, puntuacionObjetivo, limitePartida, cambioATorre, velocidadInicial, 0.15f, maxVelocidad, 0, (int)tipo, tormenta, viento);
     }
 
     #endregion CONSTRUCTOR
