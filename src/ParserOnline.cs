@@ -448,8 +448,7 @@ public class PartidaOnline : System.IComparable
 
     public void ToStringDebug()
     {
-        string print = "PartidaOnline: " + " key: " + this.mKey + " nombre: " + this.mNombre + " max user: " + this.mMaxUsuarios + " partidas: " + this.mPartidas + " soy admin: " + this.mSoyAdmin;
-        UnityEngine.Debug.Log(print);
+        UnityEngine.Debug.Log("PartidaOnline: " + " key: " + this.mKey + " nombre: " + this.mNombre + " max user: " + this.mMaxUsuarios + " partidas: " + this.mPartidas + " soy admin: " + this.mSoyAdmin);
     }
     #endregion METODOS
 
