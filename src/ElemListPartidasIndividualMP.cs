@@ -44,7 +44,7 @@ public class ElemListPartidasIndividualMP : MonoBehaviour
 
     void SetStatusTipoPartida(TIPO_PARTIDA tipo)
     {
-        bool mTieneRonda = false;
+        bool tieneRonda = false;
 
         // The local user's row, matched by internal ID, opens the own-profile view with a white
         // button. Any other player opens the rival view with a grey button.
@@ -56,12 +56,12 @@ public class ElemListPartidasIndividualMP : MonoBehaviour
             // a turn message in place of the score.
             if (mUsuario.mPuntuacionRonda > 0)
             {
-                mTieneRonda = true;
+                tieneRonda = true;
                 mTextOutlinePuntuacionActual.effectColor = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             }
             else
             {
-                mTieneRonda = false;
+                tieneRonda = false;
                 mTextPuntuacionActual.text = IdiomaManager.GetString("TU_TURNO");
                 mTextOutlinePuntuacionActual.effectColor = new Color(1.0f, 1.0f, 0.0f, 1.0f);
             }
@@ -72,12 +72,12 @@ public class ElemListPartidasIndividualMP : MonoBehaviour
             mImageButton.color = new Color(0.75f, 0.75f, 0.75f, 1.0f);
             if (mUsuario.mPuntuacionRonda > 0)
             {
-                mTieneRonda = true;
+                tieneRonda = true;
                 mTextOutlinePuntuacionActual.effectColor = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             }
             else
             {
-                mTieneRonda = false;
+                tieneRonda = false;
                 mTextPuntuacionActual.text = IdiomaManager.GetString("NO_JUGADA");
                 mTextOutlinePuntuacionActual.effectColor = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             }
@@ -101,7 +101,7 @@ public class ElemListPartidasIndividualMP : MonoBehaviour
         switch (tipo)
         {
             case TIPO_PARTIDA.PERFECTOS:
-                if (mTieneRonda)
+                if (tieneRonda)
                 {
                     // The unit label key is "MIN_" plus the enum name, for example
                     // "MIN_PERFECTOS".
@@ -110,21 +110,21 @@ public class ElemListPartidasIndividualMP : MonoBehaviour
                 mTextPuntuacionAnterior.text = mUsuario.mPerfectosRondaAnterior.ToString() + " " + IdiomaManager.GetString("MIN_" + TIPO_PARTIDA.PERFECTOS.ToString());
                 break;
             case TIPO_PARTIDA.ALTURA:
-                if (mTieneRonda)
+                if (tieneRonda)
                 {
                     mTextPuntuacionActual.text = mUsuario.mAltura.ToString() + " " + IdiomaManager.GetString("MIN_" + TIPO_PARTIDA.ALTURA.ToString());
                 }
                 mTextPuntuacionAnterior.text = mUsuario.mAlturaRondaAnterior.ToString() + " " + IdiomaManager.GetString("MIN_" + TIPO_PARTIDA.ALTURA.ToString());
                 break;
             case TIPO_PARTIDA.PUNTUACION:
-                if (mTieneRonda)
+                if (tieneRonda)
                 {
                     mTextPuntuacionActual.text = mUsuario.mPuntuacionRonda.ToString() + " " + IdiomaManager.GetString("MIN_" + TIPO_PARTIDA.PUNTUACION.ToString());
                 }
                 mTextPuntuacionAnterior.text = mUsuario.mPuntuacionRondaAnterior.ToString() + " " + IdiomaManager.GetString("MIN_" + TIPO_PARTIDA.PUNTUACION.ToString());
                 break;
             case TIPO_PARTIDA.TIEMPO:
-                if (mTieneRonda)
+                if (tieneRonda)
                 {
                     mTextPuntuacionActual.text = mUsuario.mPuntuacionRonda.ToString() + " " + IdiomaManager.GetString("MIN_" + TIPO_PARTIDA.PUNTUACION.ToString());
                 }

@@ -17,20 +17,20 @@ public class ElemListPartidasMP : MonoBehaviour
         mPartida = partida;
         mTextNombre.text = mPartida.mNombre;
 
-        bool mTiempoLimitado = false;
+        bool tiempoLimitado = false;
 
         // Time-limited only when strictly between 5 and 300. Exactly 5.0 or 300.0 counts as not
         // limited.
         if (partida.mNivel.mTiempoObjetivo > 5.0f && partida.mNivel.mTiempoObjetivo < 300.0f)
         {
-            mTiempoLimitado = true;
+            tiempoLimitado = true;
         }
 
         // Types not listed keep whatever sprite the icon already had.
         switch (partida.mNivel.mTipoPartida)
         {
             case TIPO_PARTIDA.ALTURA:
-                if (mTiempoLimitado)
+                if (tiempoLimitado)
                 {
                     mIconStatus.sprite = Precargador.sInstance.mSpritePartidaAlturasLimitadaTiempo;
                 }
@@ -40,7 +40,7 @@ public class ElemListPartidasMP : MonoBehaviour
                 }
                 break;
             case TIPO_PARTIDA.PUNTUACION:
-                if (mTiempoLimitado)
+                if (tiempoLimitado)
                 {
                     mIconStatus.sprite = Precargador.sInstance.mSpritePartidaPtosLimitadaTiempo;
                 }
@@ -50,7 +50,7 @@ public class ElemListPartidasMP : MonoBehaviour
                 }
                 break;
             case TIPO_PARTIDA.TIEMPO:
-                if (mTiempoLimitado)
+                if (tiempoLimitado)
                 {
                     mIconStatus.sprite = Precargador.sInstance.mSpritePartidaTiempos;
                 }
@@ -60,7 +60,7 @@ public class ElemListPartidasMP : MonoBehaviour
                 }
                 break;
             case TIPO_PARTIDA.PERFECTOS:
-                if (mTiempoLimitado)
+                if (tiempoLimitado)
                 {
                     mIconStatus.sprite = Precargador.sInstance.mSpritePartidaPerfectosLimitadaTiempo;
                 }

@@ -17,8 +17,8 @@ public class ElemListRecientes : MonoBehaviour {
 		mButton.onClick.AddListener (() => OnClickButton ());
 	}
 
-	public void OnInit(string key, string nombre, string partida) {
-		mUserID = key;
+	public void OnInit(string idUsuario, string nombre, string partida) {
+		mUserID = idUsuario;
 		mText.text = nombre;
 		mKeyPartida = partida;
 	}
