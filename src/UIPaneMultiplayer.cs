@@ -197,17 +197,17 @@ public class UIPaneMultiplayer : UIPanel
                 Boomlagoon.JSON.JSONObject resJson = Boomlagoon.JSON.JSONObject.Parse(Utils.Base64Decode(res));
                 if (resJson != null && ParserOnline.IsValid(resJson))
                 {
-                    List<PartidaOnline> partida = ParserOnline.ParsePartidas(resJson);
+                    List<PartidaOnline> partidas = ParserOnline.ParsePartidas(resJson);
 
                     UIManager.sInstance.mUIPanelCargando.Ocultar();
 
                     // Only the first returned match is joined; it is counted for achievements only
                     // once the match screen opens.
-                    if (partida.Count > 0)
+                    if (partidas.Count > 0)
                     {
                         UIManager.sInstance.mUIPanelMensajeError.OnClickCerrar();
                         gameObject.SetActive(false);
-                        UIManager.sInstance.GoToMultiplayerPartida(partida[0]);
+                        UIManager.sInstance.GoToMultiplayerPartida(partidas[0]);
                         LogrosManager.AddMPPartidaUnida();
                     }
                     else
