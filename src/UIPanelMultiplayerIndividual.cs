@@ -19,7 +19,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
     public Scrollbar mScrollbar;
     public Text mTextErrores;
 
-    private PartidaOnline mPartidasOnline;
+    private PartidaOnline mPartida;
 
     // Use this for initialization
     void Start()
@@ -47,12 +47,12 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         base.OnInit();
         NotificacionesManager.CheckNotificacionesInGame();
 
-        mPartidasOnline = partida;
+        mPartida = partida;
         // Sorts the match's own player list in place, so the row order follows UsuarioOnline's
         // comparison and the caller's list is reordered too.
-        mPartidasOnline.mUsuarios.Sort();
+        mPartida.mUsuarios.Sort();
 
-        mTextTitulo.text = mPartidasOnline.mNombre;
+        mTextTitulo.text = mPartida.mNombre;
         // Invite shows only when there is a free seat and the user is admin or the match is
         // public; a full match hides it even for the admin.
         if ((partida.mSoyAdmin || partida.mIsPublica)&&partida.mMaxUsuarios > partida.mUsuarios.Count)
@@ -66,7 +66,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         // Clears rows left from a previous open or refresh, otherwise players would be listed
         // twice.
         DestroyAllElements();
-        foreach (UsuarioOnline usuario in mPartidasOnline.mUsuarios)
+        foreach (UsuarioOnline usuario in mPartida.mUsuarios)
         {
             GameObject go = (GameObject)Instantiate(Precargador.sInstance.mPrefabElementoListPartidasIndividualMP);
             go.transform.SetParent(mContentScroll.transform);
@@ -84,7 +84,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         mTextErrores.gameObject.SetActive(false);
             
         //cambiamos el tamaño del scroll:
-        float f = (mPartidasOnline.mUsuarios.Count) * 140;
+        float f = (mPartida.mUsuarios.Count) * 140;
         // Content height is 140 per player, e.g. 4 players give 560; zero players give 0 and
         // nothing to scroll.
         mContentScroll.GetComponent<RectTransform>().sizeDelta = new Vector2(0, f);
@@ -104,8 +104,8 @@ public class UIPanelMultiplayerIndividual : UIPanel {
     {
         base.OnInit();
 
-        mPartidasOnline = new PartidaOnline();
-        mPartidasOnline.mKey = keyPartida;
+        mPartida = new PartidaOnline();
+        mPartida.mKey = keyPartida;
 
         mTextErrores.gameObject.SetActive(false);
         OnClickButtonActualizar();
@@ -135,7 +135,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         // each branch must call Ocultar.
         UIManager.sInstance.GoToCargando(false);
         DestroyAllElements();
-        WWWManager.sInstance.GetPartida(mPartidasOnline.mKey, (string res) =>
+        WWWManager.sInstance.GetPartida(mPartida.mKey, (string res) =>
         {
             if (res != null && res.Length > 0)
             {
@@ -188,7 +188,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
             () =>
             {
                 UIManager.sInstance.GoToCargando(false);
-                WWWManager.sInstance.AbandonarPartida(mPartidasOnline.mKey, (string res) =>
+                WWWManager.sInstance.AbandonarPartida(mPartida.mKey, (string res) =>
                 {
                     SonidoManager.sInstance.PlaySonido(SonidoManager.sInstance.mClipClick, TowerManager.sInstance.mCamera.transform.position);
                     if (res != null && res.Length > 0)
@@ -232,7 +232,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
     void OnClickButtonInvitar()
     {
         this.OnClickCerrar();
-        UIManager.sInstance.GoToMultiplayerInvitar(mPartidasOnline);
+        UIManager.sInstance.GoToMultiplayerInvitar(mPartida);
     }
 
     /// <summary>
@@ -243,7 +243,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
     void OnCheckIsFinRonda()
     {
         bool isOfflineNotificacion = true;
-        foreach (UsuarioOnline usuario in mPartidasOnline.mUsuarios)
+        foreach (UsuarioOnline usuario in mPartida.mUsuarios)
         {
             // -1 marks a player with no previous-round score; one player with a score is enough,
             // so the loop breaks there. An empty player list leaves the flag true.
@@ -259,9 +259,9 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         }
         if (isOfflineNotificacion)
         {
-            if (mPartidasOnline.mCurrentUsuario != null)
+            if (mPartida.mCurrentUsuario != null)
             {
-                if (mPartidasOnline.mCurrentUsuario.mPuntuacionRonda > 0)
+                if (mPartida.mCurrentUsuario.mPuntuacionRonda > 0)
                 {
                     isOfflineNotificacion = false;
                 }
@@ -271,14 +271,14 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         {
             // The stored summary key is the match key followed by the round counter, e.g. key
             // "abc" at round 3 gives "abc3".
-            if (UserManager.mResumenesRondasAnteriores.ContainsKey(mPartidasOnline.mKey + mPartidasOnline.mPartidas.ToString()))
+            if (UserManager.mResumenesRondasAnteriores.ContainsKey(mPartida.mKey + mPartida.mPartidas.ToString()))
             {
                 isOfflineNotificacion = false;
             }
         }
         if (isOfflineNotificacion)
         {
-            UIManager.sInstance.GoToInfoRondaAnterior(mPartidasOnline);
+            UIManager.sInstance.GoToInfoRondaAnterior(mPartida);
         }
     }
 }
