@@ -68,7 +68,7 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         DestroyAllElements();
         foreach (UsuarioOnline usuario in mPartida.mUsuarios)
         {
-            GameObject go = (GameObject)Instantiate(Precargador.sInstance.mPrefabElementoListPartidasIndividualMP);
+            GameObject go = Instantiate(Precargador.sInstance.mPrefabElementoListPartidasIndividualMP);
             go.transform.SetParent(mContentScroll.transform);
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localRotation = Quaternion.identity;

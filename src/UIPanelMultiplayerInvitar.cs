@@ -89,7 +89,7 @@ public class UIPanelMultiplayerInvitar : UIPanel
         }
         foreach (KeyValuePair<string, string> it in users)
         {
-            GameObject go = (GameObject)Instantiate(Precargador.sInstance.mPrefabElementoListRecientesMP);
+            GameObject go = Instantiate(Precargador.sInstance.mPrefabElementoListRecientesMP);
             go.transform.SetParent(mScrollContent.transform);
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localRotation = Quaternion.identity;
