@@ -84,10 +84,9 @@ public class UIPanelMultiplayerIndividual : UIPanel {
         mTextErrores.gameObject.SetActive(false);
             
         //cambiamos el tamaño del scroll:
-        float f = (mPartida.mUsuarios.Count) * 140;
         // Content height is 140 per player, e.g. 4 players give 560; zero players give 0 and
         // nothing to scroll.
-        mContentScroll.GetComponent<RectTransform>().sizeDelta = new Vector2(0, f);
+        mContentScroll.GetComponent<RectTransform>().sizeDelta = new Vector2(0, mPartida.mUsuarios.Count * 140);
         
         // Runs after the list is built, since it may open the previous-round summary on top of
         // this panel.

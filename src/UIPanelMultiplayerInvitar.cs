@@ -103,8 +103,7 @@ public class UIPanelMultiplayerInvitar : UIPanel
         }
 
         //cambiamos el tamaño del scroll:
-        float f = (users.Count) * 105;
-        mScrollContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, f);
+        mScrollContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, users.Count * 105);
     }
 
     void OnClickButtonCompartir()
