@@ -34,7 +34,7 @@ public class UIPanelMultiplayerNew : UIPanel
         mButtonIsPublica.onClick.AddListener(() => { OnClickButtonIsPublica(); });
 
         mSliderTamano.onValueChanged.AddListener( (float tamano) => { OnValueChangeTamanoPartida(tamano); });
-        mSliderTiempo.onValueChanged.AddListener((float tamano) => { OnValueChangeTiempoPartida(tamano); });
+        mSliderTiempo.onValueChanged.AddListener((float tiempo) => { OnValueChangeTiempoPartida(tiempo); });
         mButonTipoAlturas.onClick.AddListener(() => { OnClickButtonTipoPartida(TIPO_PARTIDA.ALTURA); });
         mButonTipoPuntuacion.onClick.AddListener(() => { OnClickButtonTipoPartida(TIPO_PARTIDA.PUNTUACION); });
         mButonTipoPerfectos.onClick.AddListener(() => { OnClickButtonTipoPartida(TIPO_PARTIDA.PERFECTOS); });
