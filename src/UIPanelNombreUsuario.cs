@@ -82,8 +82,8 @@ public class UIPanelNombreUsuario : UIPanel
                 }
                 else
                 {
-                    JSONObject o = JSONObject.Parse(Utils.Base64Decode(res));
-                    if (o != null && ParserOnline.IsValid(o))
+                    JSONObject json = JSONObject.Parse(Utils.Base64Decode(res));
+                    if (json != null && ParserOnline.IsValid(json))
                     {
                         // The name is stored locally only after the server answer parses and
                         // validates.
@@ -102,7 +102,7 @@ public class UIPanelNombreUsuario : UIPanel
                         UIManager.sInstance.mUIPanelCargando.Ocultar();
                         // The server reports a taken name with this exact string in field "d"; any
                         // other failure shows the generic server error.
-                        if (o != null && o.ContainsKey("d") && o.GetString("d").Equals("Ese-usuario-xa-existe"))
+                        if (json != null && json.ContainsKey("d") && json.GetString("d").Equals("Ese-usuario-xa-existe"))
                         {
                             UIManager.sInstance.GoToMensajeError(IdiomaManager.GetString("ERROR_NOMBRE_YA_EN_USO"), IdiomaManager.GetString("OK"), () =>
                             {
