@@ -54,17 +54,17 @@ public class UIPanelInfoRondaAnterior : UIPanel
             Destroy(tElemListFinRonda.gameObject);
         }
 
-        List<UsuarioOnline> tMLtaUsuarios = new List<UsuarioOnline>();
-        tMLtaUsuarios.AddRange(partida.mUsuarios);
+        List<UsuarioOnline> tListaUsuarios = new List<UsuarioOnline>();
+        tListaUsuarios.AddRange(partida.mUsuarios);
         // A copy is sorted for display. AsignarClasificacionRonda also sorts partida.mUsuarios
         // itself, in place.
-        tMLtaUsuarios.Sort();
+        tListaUsuarios.Sort();
 
         // Row numbers are sequential. Tied players still get different row numbers here, while
         // mClasificacionRonda shares a rank between them.
         int tClasificacion = 1;
 
-        foreach (UsuarioOnline tUsuarioOnline in tMLtaUsuarios)
+        foreach (UsuarioOnline tUsuarioOnline in tListaUsuarios)
         {
             GameObject tGameObjectGrid = Instantiate(Precargador.sInstance.mPrefabElementoListFinRonda);
             tGameObjectGrid.transform.SetParent(mContent.transform);
