@@ -71,10 +71,10 @@ public class UIPanelInfoUsuario : UIPanel {
 				mTextInfoAdicional.gameObject.SetActive (true);
 			} else {
 				DateTime timeUTC = DateTime.UtcNow; 
-				DateTime mUsuarioFecha = mUsuario.mFecha.ToUniversalTime ();
+				DateTime fechaUsuario = mUsuario.mFecha.ToUniversalTime ();
 				// The nudge is offered only when the opponent's date, in UTC, is earlier than now
 				// plus two hours; otherwise the panel says it is waiting for them to play.
-				if (timeUTC.AddHours(2).CompareTo (mUsuarioFecha) > 0) {
+				if (timeUTC.AddHours(2).CompareTo (fechaUsuario) > 0) {
 					mButtonAceptar.gameObject.SetActive (true);
 				} else {
 					mButtonAceptar.gameObject.SetActive (false);
