@@ -89,7 +89,7 @@ public class UIPanelMultiplayerInvitar : UIPanel
         }
         foreach (KeyValuePair<string, string> it in users)
         {
-            GameObject go = (GameObject)Instantiate(Precargador.sInstance.mPrefabElementoListRecientesMP);
+            GameObject go = Instantiate(Precargador.sInstance.mPrefabElementoListRecientesMP);
             go.transform.SetParent(mScrollContent.transform);
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localRotation = Quaternion.identity;
@@ -103,8 +103,7 @@ public class UIPanelMultiplayerInvitar : UIPanel
         }
 
         //cambiamos el tamaño del scroll:
-        float f = (users.Count) * 105;
-        mScrollContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, f);
+        mScrollContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, users.Count * 105);
     }
 
     void OnClickButtonCompartir()
