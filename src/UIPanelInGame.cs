@@ -159,11 +159,11 @@ public class UIPanelInGame : MonoBehaviour
         {
             mIsPartidaLimiteTiempo = true;
             float tSec = TowerManager.sInstance.mTIempoObjetivo;
-            // Despite the names, tMin holds seconds and tHora holds minutes. For example, 125 s
+            // For example, 125 s
             // gives 125 % 60 = 5 and 125 / 60 = 2, so the text is "02:05".
-            int tMin = (int)tSec % 60;
-            int tHora = (int)tSec / 60;
-            mTextTiempo.text = tHora.ToString("00") + ":" + tMin.ToString("00");
+            int tSegundos = (int)tSec % 60;
+            int tMinutos = (int)tSec / 60;
+            mTextTiempo.text = tMinutos.ToString("00") + ":" + tSegundos.ToString("00");
 
         }
 
@@ -217,9 +217,9 @@ public class UIPanelInGame : MonoBehaviour
                 // Remaining time can go negative, because nothing here stops the loop at zero.
                 // Casting to int truncates toward zero, so -1 s shows "00:-1".
                 float tSec = TowerManager.sInstance.mTIempoObjetivo - tTiempo;
-                int tMin = (int)tSec % 60;
-                int tHora = (int)tSec / 60;
-                mTextTiempo.text = tHora.ToString("00") + ":" + tMin.ToString("00");
+                int tSegundos = (int)tSec % 60;
+                int tMinutos = (int)tSec / 60;
+                mTextTiempo.text = tMinutos.ToString("00") + ":" + tSegundos.ToString("00");
 
                 // The countdown sound plays on each of the last six ticks, from 5 s down to 0 s
                 // remaining.
@@ -230,9 +230,9 @@ public class UIPanelInGame : MonoBehaviour
             }
             else
             {
-                int tMin = (int)tTiempo % 60;
-                int tHora = (int)tTiempo / 60;
-                mTextTiempo.text = tHora.ToString("00") + ":" + tMin.ToString("00");
+                int tSegundos = (int)tTiempo % 60;
+                int tMinutos = (int)tTiempo / 60;
+                mTextTiempo.text = tMinutos.ToString("00") + ":" + tSegundos.ToString("00");
             }
 
             // The increment comes after the display update, so the first frame shows the starting
@@ -331,9 +331,9 @@ public class UIPanelInGame : MonoBehaviour
         else
         {
             float tSec = TowerManager.sInstance.mTIempoObjetivo;
-            int tMin = (int)tSec % 60;
-            int tHora = (int)tSec / 60;
-            mTextPuntuacionObjetivo.text = tHora.ToString("00") + ":" + tMin.ToString("00");
+            int tSegundos = (int)tSec % 60;
+            int tMinutos = (int)tSec / 60;
+            mTextPuntuacionObjetivo.text = tMinutos.ToString("00") + ":" + tSegundos.ToString("00");
         }
     }
 
