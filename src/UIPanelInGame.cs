@@ -215,7 +215,7 @@ public class UIPanelInGame : MonoBehaviour
             if (mIsPartidaLimiteTiempo)
             {
                 // Remaining time can go negative, because nothing here stops the loop at zero.
-                // Casting to int truncates toward zero, so -1 s shows "00:-1".
+                // Casting to int truncates toward zero, so -1 s shows "00:-01".
                 float tSec = TowerManager.sInstance.mTIempoObjetivo - tTiempo;
                 int tSegundos = (int)tSec % 60;
                 int tMinutos = (int)tSec / 60;
