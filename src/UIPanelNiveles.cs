@@ -31,7 +31,7 @@ public class UIPanelNiveles : UIPanel
         int currentLvld = UserManager.mNievelesOffline.GetCurrentLevel().mId;
         foreach (Assets.Scripts.Niveles.Level level in UserManager.mNievelesOffline.mNiveles)
         {
-            GameObject go = (GameObject)Instantiate(Precargador.sInstance.mPrefabElementoNivel);
+            GameObject go = Instantiate(Precargador.sInstance.mPrefabElementoNivel);
             go.transform.SetParent(mContent.transform);
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localRotation = Quaternion.identity;
@@ -41,8 +41,7 @@ public class UIPanelNiveles : UIPanel
             elem.OnInit(this, level, currentLvld >= level.mId);
         }
         //cambiamos el tamaño del scroll:
-        float f = ((UserManager.mNievelesOffline.mNiveles.Count/2)+1) * 151;
-        mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, f);
+        mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, ((UserManager.mNievelesOffline.mNiveles.Count/2)+1) * 151);
 
         //cambiamos la posicion del scroll:
         float posScroll = 0;
