@@ -28,7 +28,7 @@ public class UIPanelNiveles : UIPanel
         base.OnInit();
 
         LimpiarLista();
-        int currentLvld = UserManager.mNievelesOffline.GetCurrentLevel().mId;
+        int idNivelActual = UserManager.mNievelesOffline.GetCurrentLevel().mId;
         foreach (Assets.Scripts.Niveles.Level level in UserManager.mNievelesOffline.mNiveles)
         {
             GameObject go = Instantiate(Precargador.sInstance.mPrefabElementoNivel);
@@ -38,7 +38,7 @@ public class UIPanelNiveles : UIPanel
 
             ElemListNivel elem = go.GetComponent<ElemListNivel>();
             // A level is unlocked when its id is at or below the current level's id.
-            elem.OnInit(this, level, currentLvld >= level.mId);
+            elem.OnInit(this, level, idNivelActual >= level.mId);
         }
         //cambiamos el tamaño del scroll:
         mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, ((UserManager.mNievelesOffline.mNiveles.Count/2)+1) * 151);
@@ -47,7 +47,7 @@ public class UIPanelNiveles : UIPanel
         float posScroll = 0;
         // Scrolls so the current level's row, two levels a row, sits about two rows from the top,
         // e.g. current id 9 (row 4) gives 302. Ids below 6 give a negative or zero offset.
-        posScroll = (currentLvld/2-2) * 151;
+        posScroll = (idNivelActual/2-2) * 151;
         mContent.transform.localPosition = new Vector3(0, posScroll, 0);
     }
 
