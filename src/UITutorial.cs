@@ -54,8 +54,8 @@ public class UITutorial : MonoBehaviour
         mPositionIniCamera = TowerManager.sInstance.mCamera.transform.position;
         mQuaternionIniCamera = TowerManager.sInstance.mCamera.transform.rotation;
 
-        // 0.6 s pause, 0.75 s move, then 1 s wait, so the bubble appears once the camera has
-        // arrived.
+        // 0.6 s pause, then a 1 s wait that covers the 0.75 s move, so the bubble appears once
+        // the camera has arrived.
         yield return new WaitForSecondsRealtime(0.6f);
         TowerManager.sInstance.mCamera.MoverCamaraA(mPositionCamaraTutorial, Quaternion.Euler(mQuaternionCamaraTutorial), 0.75f, false);
         yield return new WaitForSecondsRealtime(1.0f);
