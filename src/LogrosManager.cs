@@ -414,9 +414,9 @@ public static class LogrosManager
     public static void AddLogroNivelOffline(int nivel)
     {
         // This counter holds the highest offline level completed, not a count of completions.
-        int mNivelCompletado = UserManager.mExtraRecompensas[sMarcadorLvlOffline];
+        int nivelCompletado = UserManager.mExtraRecompensas[sMarcadorLvlOffline];
         // Replaying a level at or below the stored level changes nothing and grants nothing.
-        if (nivel > mNivelCompletado)
+        if (nivel > nivelCompletado)
         {
             // The new highest level is stored before the switch, so a level only fires its
             // achievement when it is reached as a new highest level. For example, jumping from
@@ -471,7 +471,7 @@ public static class LogrosManager
         int dayOfYear = UtcNow.DayOfYear;
         int ultimoDiaJugado = UserManager.mExtraRecompensas[sDiasJugadosUltimoDia];
         int diasSeguidos = UserManager.mExtraRecompensas[sDiasJugadosCurrent];
-        int diasTotales = UserManager.mExtraRecompensas[sDiasJugados];
+        int recordDias = UserManager.mExtraRecompensas[sDiasJugados];
 
         // Several calls on the same UTC day count only once, because the stored last day already
         // matches.
@@ -493,7 +493,7 @@ public static class LogrosManager
         }
 
         //Actualizar en GPGS
-        if (diasSeguidos > diasTotales)
+        if (diasSeguidos > recordDias)
         {
             long marcador = ++UserManager.mExtraRecompensas[sDiasJugados];
             if (marcador >= 2 && marcador <= 14)
