@@ -91,7 +91,7 @@ public class SonidoManager : MonoBehaviour {
         if (UserManager.mSonidos)
         {
             AudioSource tSoundSelected = null;
-            bool tNulleado = false;
+            bool tReproducido = false;
             for (int i = 0; i < mAudioSourceSonidos.Length; i++)
             {
                 AudioSource tAudioSelected = mAudioSourceSonidos[i];
@@ -101,7 +101,7 @@ public class SonidoManager : MonoBehaviour {
                     tAudioSelected.transform.position = pos;
                     tAudioSelected.clip = clip;
                     tAudioSelected.Play();
-                    tNulleado = true;
+                    tReproducido = true;
                     break;
                 }
                 else //Aqui comprobamos si no hay libres buscaremos el que antes ha sonado y si sonaran todos eliminamos el que haya terminado antes. 
@@ -127,7 +127,7 @@ public class SonidoManager : MonoBehaviour {
 
 
             // Reached only when every source was busy. With an empty array nothing plays.
-            if (tNulleado == false && tSoundSelected != null)
+            if (tReproducido == false && tSoundSelected != null)
             {
                 tSoundSelected.Stop();
                 tSoundSelected.transform.position = pos;
