@@ -8,9 +8,9 @@ public class MiribexGoogleAnalithics
     /// Starts the analytics session and logs a "StartSession" screen. When the component is null,
     /// only a warning is logged, and every later call in this class does nothing.
     /// </summary>
-    static public void OnInit(GoogleAnalyticsV4 analithis)
+    static public void OnInit(GoogleAnalyticsV4 googleAnalytics)
     {
-        mGoogleAnalythics = analithis;
+        mGoogleAnalythics = googleAnalytics;
         if (mGoogleAnalythics != null)
         {
             mGoogleAnalythics.StartSession();
