@@ -24,7 +24,7 @@ public class PopupVideoManager : MonoBehaviour
         mColaNextPopup = new LinkedList<PopupVideoType>();
 
         mColaNextPopup.AddLast(PopupVideoType.UnityAds);
-        mColaNextPopup.AddLast(PopupVideoType.UnityAds); //la mitad de las veces es UNity para vídeo
+        mColaNextPopup.AddLast(PopupVideoType.UnityAds); //cuatro de cada cinco veces es Unity para vídeo
         mColaNextPopup.AddLast(PopupVideoType.UnityAds);
         mColaNextPopup.AddLast(PopupVideoType.Admob);
         mColaNextPopup.AddLast(PopupVideoType.UnityAds);
