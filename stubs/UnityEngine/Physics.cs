@@ -103,7 +103,7 @@ namespace UnityEngine
         }
 
         /// <summary>One fixed step: moves, gravity and forces, integration, then contacts: a simulated body that
-        /// overlaps is pushed out along the axis of least overlap and loses its velocity into the obstacle;
+        /// overlaps is pushed out along one axis and loses its velocity into the obstacle;
         /// a new touch sends OnCollisionEnter to both sides once.</summary>
         internal static void Step(float dt)
         {
