@@ -178,15 +178,15 @@ namespace UnityEngine
             int axis = -1; float least = float.MaxValue, sign = 0, latest = -1;
             for (int k = 0; k < 3; k++)
             {
-                float up = other.max[k] - own.min[k], downDepth = own.max[k] - other.min[k];
-                float depth = Math.Min(up, downDepth);
+                float upDepth = other.max[k] - own.min[k], downDepth = own.max[k] - other.min[k];
+                float depth = Math.Min(upDepth, downDepth);
                 if (depth <= 0) return;                      // only touching, not overlapping
-                if (depth < least && latest < 0) { least = depth; axis = k; sign = up < downDepth ? 1 : -1; }
+                if (depth < least && latest < 0) { least = depth; axis = k; sign = upDepth < downDepth ? 1 : -1; }
                 float gap = Math.Max(other.min[k] - (own.max[k] - moved[k]), own.min[k] - moved[k] - other.max[k]);
                 if (gap >= -1e-4f && Math.Abs(moved[k]) > 1e-6f && gap / Math.Abs(moved[k]) > latest)
                 {
                     latest = Math.Max(gap, 0) / Math.Abs(moved[k]); axis = k; sign = moved[k] > 0 ? -1 : 1;
-                    least = sign > 0 ? up : downDepth;
+                    least = sign > 0 ? upDepth : downDepth;
                 }
             }
             Vector3 push = Vector3.zero;
