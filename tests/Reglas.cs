@@ -1,4 +1,4 @@
-// The rules the jobs rest on: each test takes its own path through them (online data, piece types, perfects,
+// The rules the game rests on: each test takes its own path through them (online data, piece types, perfects,
 // achievements and the day streak, game-over time, the timer, guards, and the server replies the panels branch on).
 using System;
 using System.Collections.Generic;

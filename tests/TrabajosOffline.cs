@@ -1,4 +1,4 @@
-// One test per offline job (J1-J12, J14-J17 of shared/PLAN.md), driven as a player drives the game.
+// One test per part of the offline game, driven as a player drives the game.
 using System;
 using System.IO;
 using System.Linq;
@@ -12,7 +12,7 @@ public class TrabajosOffline
     static string T(string clave) => IdiomaManager.GetString(clave).Replace("\n", "\\n").TrimEnd();
 
     [Fact]
-    public void J1_PrimeraVezEligeIdiomaYLaSiguienteVaAlInicioConLoGuardado()
+    public void PrimeraVezEligeIdiomaYLaSiguienteVaAlInicioConLoGuardado()
     {
         var j = new Juego();
         Assert.Contains("== mUIPanelIdioma", j.Ver());
@@ -31,7 +31,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J2_JugarSueltaPiezasQueSumanAlturaPuntosYPerfectos()
+    public void JugarSueltaPiezasQueSumanAlturaPuntosYPerfectos()
     {
         var j = new Juego(Juego.Jugador(nivelesSuperados: 1));
         j.Hacer("click mButtonJugar", "wait 2");
@@ -56,7 +56,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J3_NivelCompletadoContinuaAlSiguienteYGuardaElProgreso()
+    public void NivelCompletadoContinuaAlSiguienteYGuardaElProgreso()
     {
         PlayGamesPlatform.ReportedAchievements.Clear();
         var j = new Juego(Juego.Jugador(nivelesSuperados: 1));
@@ -76,7 +76,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J4_FallarOfreceReintentoPorMonedasQueDoblaPorVideoOSaltarYElTiempoTambienAcaba()
+    public void FallarOfreceReintentoPorMonedasQueDoblaPorVideoOSaltarYElTiempoTambienAcaba()
     {
         var j = new Juego(Juego.Jugador(monedas: 70, nivelesSuperados: 1));
         j.Hacer("click mButtonJugar", "wait 2");
@@ -112,7 +112,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J5_PowerUpsCuestanMonedasYSinMonedasOfrecenMas()
+    public void PowerUpsCuestanMonedasYSinMonedasOfrecenMas()
     {
         var j = new Juego(Juego.Jugador(monedas: 50, nivelesSuperados: 1));
         j.Hacer("click mButtonJugar", "wait 2");
@@ -140,7 +140,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J6_TutorialConBocadillosQueAvanzanAlTocarConSuDerrotaYSuVictoria()
+    public void TutorialConBocadillosQueAvanzanAlTocarConSuDerrotaYSuVictoria()
     {
         var j = new Juego(Juego.Jugador());
         j.Hacer("click mButtonJugar", "wait 3");
@@ -175,7 +175,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J7_PantallaDeNivelesDesbloqueaHastaElActualYJuegaElTocado()
+    public void PantallaDeNivelesDesbloqueaHastaElActualYJuegaElTocado()
     {
         var j = new Juego(Juego.Jugador(nivelesSuperados: 3));
         string lista = j.Hacer("click mButtonNiveles", "wait 1", "show");
@@ -201,7 +201,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J8_PausaContinuaReiniciaCambiaDeCamaraYSale()
+    public void PausaContinuaReiniciaCambiaDeCamaraYSale()
     {
         var j = new Juego(Juego.Jugador(nivelesSuperados: 1));
         j.Hacer("click mButtonJugar", "wait 2", "tap", "click mButtonPausa", "wait 1");
@@ -236,7 +236,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J9_OpcionesGuardanSusInterruptores()
+    public void OpcionesGuardanSusInterruptores()
     {
         var j = new Juego(Juego.Jugador());
         j.Hacer("click mButtonOpciones", "wait 1", "click mButtonNotificaciones", "click mButtonSonido", "click mButtonMusica", "click mButtonEfectoCamara", "quit");
@@ -250,7 +250,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J10_CambiarIdiomaCambiaLosTextosDeLosPaneles()
+    public void CambiarIdiomaCambiaLosTextosDeLosPaneles()
     {
         var j = new Juego(Juego.Jugador());
         j.Hacer("click mButtonOpciones", "wait 1", "click mButtonIdiomas", "wait 1", "click mButtonGal", "wait 1");
@@ -268,7 +268,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J11_FeedbackConEstrellasYComentarioYUnaRecompensaUnica()
+    public void FeedbackConEstrellasYComentarioYUnaRecompensaUnica()
     {
         using var s = new Servidor();
         string carpeta = Juego.CarpetaCon(() =>
@@ -293,7 +293,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J12_MonedasExtraDiariaVideoAppsYPaquetesQueLaTiendaNoCobra()
+    public void MonedasExtraDiariaVideoAppsYPaquetesQueLaTiendaNoCobra()
     {
         var j = new Juego(Juego.Jugador());
         Directory.CreateDirectory(j.Carpeta.Replace("towerconstruction3d", "soccermanagerclicker"));
@@ -320,7 +320,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J14_LogrosYMarcadoresLleganAPlayGamesConSuRecompensa()
+    public void LogrosYMarcadoresLleganAPlayGamesConSuRecompensa()
     {
         PlayGamesPlatform.ReportedAchievements.Clear();
         PlayGamesPlatform.ReportedScores.Clear();
@@ -343,7 +343,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J15_CapturaDePantallaGuardaUnPngYSuenaElObturador()
+    public void CapturaDePantallaGuardaUnPngYSuenaElObturador()
     {
         var j = new Juego(Juego.Jugador());
         j.Hacer("click mButtonScreenshot");
@@ -358,7 +358,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J16_TormentaYVientoSegunLosPisosDelNivel()
+    public void TormentaYVientoSegunLosPisosDelNivel()
     {
         // Level 5: storm above 5 floors.
         var j = new Juego(Juego.Jugador(nivelesSuperados: 5));
@@ -390,7 +390,7 @@ public class TrabajosOffline
     }
 
     [Fact]
-    public void J17_MusicaEnListaSonidosEnGrupoYAmbosObedecenLasOpciones()
+    public void MusicaEnListaSonidosEnGrupoYAmbosObedecenLasOpciones()
     {
         var j = new Juego(Juego.Jugador());
         var s = SonidoManager.sInstance;

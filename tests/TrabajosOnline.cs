@@ -1,4 +1,4 @@
-// The online jobs (J13 multiplayer, J18 notifications) against the server stand-in on a loopback port, with rivals
+// The online game (multiplayer, notifications) against the server stand-in on a loopback port, with rivals
 // that send their requests as another phone's WWWManager would.
 using System;
 using System.Collections;
@@ -43,7 +43,7 @@ public class TrabajosOnline
     static JsonObject Fila(Servidor s, string key, string id) => (JsonObject)s.Pedir("getPartida", "{\"id\":\"" + id + "\",\"key\":\"" + key + "\"}")["d"][0][id];
 
     [Fact]
-    public void J13_RegistroDelNombreCortoOcupadoYErrorDelServidor()
+    public void RegistroDelNombreCortoOcupadoYErrorDelServidor()
     {
         using var s = new Servidor();
         Rival(s, "rival0001", "Rival");
@@ -66,7 +66,7 @@ public class TrabajosOnline
     }
 
     [Fact]
-    public void J13_BuscarUnirseAbandonarCrearYListarPartidas()
+    public void BuscarUnirseAbandonarCrearYListarPartidas()
     {
         using var s = new Servidor();
         Rival(s, "rival0001", "Rival");
@@ -98,7 +98,7 @@ public class TrabajosOnline
     }
 
     [Fact]
-    public void J13_InvitarCompartiendoOAUnRecienteYDarUnToqueAlRival()
+    public void InvitarCompartiendoOAUnRecienteYDarUnToqueAlRival()
     {
         using var s = new Servidor();
         Rival(s, "rival0001", "Rival");
@@ -139,7 +139,7 @@ public class TrabajosOnline
     }
 
     [Fact]
-    public void J13_JugarMiRondaEnviarlaYVerLaClasificacionConLasTorresRivales()
+    public void JugarMiRondaEnviarlaYVerLaClasificacionConLasTorresRivales()
     {
         using var s = new Servidor();
         Rival(s, "rival0001", "Rival");
@@ -185,7 +185,7 @@ public class TrabajosOnline
     }
 
     [Fact]
-    public void J13_UnaRondaSinEnviarSeGuardaYSeEnviaAlArrancar()
+    public void UnaRondaSinEnviarSeGuardaYSeEnviaAlArrancar()
     {
         using var s = new Servidor();
         Rival(s, "rival0001", "Rival");
@@ -216,7 +216,7 @@ public class TrabajosOnline
     }
 
     [Fact]
-    public void J18_UnaNotificacionConClaveDePartidaAbreEsaPartida()
+    public void UnaNotificacionConClaveDePartidaAbreEsaPartida()
     {
         using var s = new Servidor();
         Rival(s, "rival0001", "Rival");
