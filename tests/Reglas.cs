@@ -99,7 +99,7 @@ public class Reglas
     public void PartidaOnline_OrdenMiTurnoPrimeroLuegoSinRivalesLuegoJugadasYLaMasRecienteAntes()
     {
         UserManager.mUserInternalID = "yo0000001";
-        string F(string fecha) => ",\"f\":\"2024-05-0" + fecha + "T10:00:00\"";
+        string F(string dia) => ",\"f\":\"2024-05-0" + dia + "T10:00:00\"";
         var partidas = Partidas(
             Fila("jugada", "yo0000001", "x", ",\"pr\":\"4\"" + F("9")) + "," + Fila("jugada", "r1", "x"),
             Fila("viejaMiTurno", "yo0000001", "x", F("2")) + "," + Fila("viejaMiTurno", "r1", "x", F("2")),
