@@ -1,4 +1,4 @@
-// The rules the jobs rest on: each test takes its own path through them (online data, piece types, perfects,
+// The rules the game rests on: each test takes its own path through them (online data, piece types, perfects,
 // achievements and the day streak, game-over time, the timer, guards, and the server replies the panels branch on).
 using System;
 using System.Collections.Generic;
@@ -99,7 +99,7 @@ public class Reglas
     public void PartidaOnline_OrdenMiTurnoPrimeroLuegoSinRivalesLuegoJugadasYLaMasRecienteAntes()
     {
         UserManager.mUserInternalID = "yo0000001";
-        string F(string fecha) => ",\"f\":\"2024-05-0" + fecha + "T10:00:00\"";
+        string F(string dia) => ",\"f\":\"2024-05-0" + dia + "T10:00:00\"";
         var partidas = Partidas(
             Fila("jugada", "yo0000001", "x", ",\"pr\":\"4\"" + F("9")) + "," + Fila("jugada", "r1", "x"),
             Fila("viejaMiTurno", "yo0000001", "x", F("2")) + "," + Fila("viejaMiTurno", "r1", "x", F("2")),
