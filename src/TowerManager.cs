@@ -355,7 +355,7 @@ public class TowerManager : MonoBehaviour
         {
             UIManager.sInstance.mUIPanelInGame.OnPauseContadorTiempo();
             UIManager.sInstance.mUIPanelInGame.mPanelPowerups.gameObject.SetActive(true);
-            Level next = UserManager.mNievelesOffline.GetNextLevel();
+            Level next = UserManager.mNivelesOffline.GetNextLevel();
             OnInit(next);
 
 #if !UNITY_IOS
@@ -743,7 +743,7 @@ public class TowerManager : MonoBehaviour
                 mNivelOffline.mTiempo = mTiempo;
                 mNivelOffline.mPuntuacion = mPuntuacion;
 
-                UserManager.mNievelesOffline.mNivelActual = mNivelOffline.mId;
+                UserManager.mNivelesOffline.mNivelActual = mNivelOffline.mId;
             }
             QuitarCamaraLenta();
             mJugandoPartida = false;

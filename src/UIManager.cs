@@ -157,7 +157,7 @@ public class UIManager : MonoBehaviour
         mUIPanelInGame.SetVisiblePanelPuntuacion(true);
         mUIPanelInGame.SetContadorMonedas();
         ActualizarCurrentPuntuacion();
-        TowerManager.sInstance.OnInit(UserManager.mNievelesOffline.GetCurrentLevel());
+        TowerManager.sInstance.OnInit(UserManager.mNivelesOffline.GetCurrentLevel());
 
         MiribexGoogleAnalithics.Screen("Jugar");
     }

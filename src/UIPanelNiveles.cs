@@ -28,8 +28,8 @@ public class UIPanelNiveles : UIPanel
         base.OnInit();
 
         LimpiarLista();
-        int idNivelActual = UserManager.mNievelesOffline.GetCurrentLevel().mId;
-        foreach (Assets.Scripts.Niveles.Level level in UserManager.mNievelesOffline.mNiveles)
+        int idNivelActual = UserManager.mNivelesOffline.GetCurrentLevel().mId;
+        foreach (Assets.Scripts.Niveles.Level level in UserManager.mNivelesOffline.mNiveles)
         {
             GameObject go = Instantiate(Precargador.sInstance.mPrefabElementoNivel);
             go.transform.SetParent(mContent.transform);
@@ -41,7 +41,7 @@ public class UIPanelNiveles : UIPanel
             elem.OnInit(this, level, idNivelActual >= level.mId);
         }
         //cambiamos el tamaño del scroll:
-        mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, ((UserManager.mNievelesOffline.mNiveles.Count/2)+1) * 151);
+        mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, ((UserManager.mNivelesOffline.mNiveles.Count/2)+1) * 151);
 
         //cambiamos la posicion del scroll:
         float posScroll = 0;

@@ -49,7 +49,7 @@ public static class UserManager
     /// </summary>
     public static Dictionary<string, int> mToquesTemporalesUsuarios = new Dictionary<string, int>();
 
-    public static NivelesOffline mNievelesOffline = new NivelesOffline();
+    public static NivelesOffline mNivelesOffline = new NivelesOffline();
 
     /// <summary>
     /// True cuando al cargar no habia datos guardados: es la primera vez que se abre el juego.
@@ -96,8 +96,8 @@ public static class UserManager
             mResumenesRondasAnteriores[it.Key] = int.Parse(it.Value, CultureInfo.InvariantCulture);
         }
 
-        mNievelesOffline = new NivelesOffline();
-        mNievelesOffline.CargarDatos(PlayerPrefs.GetString("NivelesOffline", string.Empty));
+        mNivelesOffline = new NivelesOffline();
+        mNivelesOffline.CargarDatos(PlayerPrefs.GetString("NivelesOffline", string.Empty));
     }
 
     public static void Guardar()
@@ -124,7 +124,7 @@ public static class UserManager
         GuardarDiccionario("UsuariosRecientes", mUsuariosRecientes);
         GuardarDiccionario("ResumenesRondasAnteriores", mResumenesRondasAnteriores);
 
-        PlayerPrefs.SetString("NivelesOffline", mNievelesOffline.GetDatosGuardar());
+        PlayerPrefs.SetString("NivelesOffline", mNivelesOffline.GetDatosGuardar());
         PlayerPrefs.Save();
     }
 

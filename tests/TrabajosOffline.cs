@@ -70,7 +70,7 @@ public class TrabajosOffline
         Assert.Equal("10", j.Texto("mTextPuntuacionObjetivo"));
 
         var k = new Juego(j.Carpeta);
-        Assert.Equal(2, UserManager.mNievelesOffline.GetCurrentLevel().mId);
+        Assert.Equal(2, UserManager.mNivelesOffline.GetCurrentLevel().mId);
         k.Hacer("click mButtonJugar", "wait 2");
         Assert.Equal("10", k.Texto("mTextPuntuacionObjetivo"));
     }
