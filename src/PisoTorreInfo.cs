@@ -7,13 +7,13 @@ namespace Assets.Scripts.Memento
     /// </summary>
     public class PisoTorreInfo
     {
-        public Vector3 mPostion;
+        public Vector3 mPosition;
         public Quaternion mRotation;
         public int mTipo;
 
         public PisoTorreInfo(Vector3 posicion, Quaternion rotacion, int tipo)
         {
-            mPostion = posicion;
+            mPosition = posicion;
             mRotation = rotacion;
             mTipo = tipo;
         }

@@ -805,7 +805,7 @@ public class TowerManager : MonoBehaviour
         foreach (Edificio e in mListEdificios)
         {
             e.mRigidbody.isKinematic = true;
-            e.transform.localPosition = datos[i].mPostion;
+            e.transform.localPosition = datos[i].mPosition;
             e.transform.localRotation = datos[i].mRotation;
             i++;
         }
@@ -1018,7 +1018,7 @@ public class TowerManager : MonoBehaviour
             JSONArray jsonPisos = new JSONArray();
             foreach (PisoTorreInfo f in sInstance.mMementoTorre.mDatos)
             {
-                jsonPisos.Add(f.mPostion.x);
+                jsonPisos.Add(f.mPosition.x);
                 jsonPisos.Add((float)f.mTipo);
             }
             PlayerPrefs.SetInt("PendienteSubir", 1);

@@ -263,7 +263,7 @@ public class UIPanelGameOver : UIPanel {
             List<float> pisosInfo = new List<float>();
             for (int i = 0; i < TowerManager.sInstance.mMementoTorre.mDatos.Count; i++)
             {
-                pisosInfo.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPostion.x);
+                pisosInfo.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPosition.x);
                 pisosInfo.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mTipo);
             }
 

@@ -140,7 +140,7 @@ public class UIPanelPausa : UIPanel
             List<float> tubicaciones = new List<float>();
             for (int i = 0; i < TowerManager.sInstance.mMementoTorre.mDatos.Count; i++)
             {
-                tubicaciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPostion.x);
+                tubicaciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPosition.x);
                 tubicaciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mTipo);
             }
 

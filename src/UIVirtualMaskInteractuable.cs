@@ -113,7 +113,7 @@ public class UIVirtualMaskInteractuable : MonoBehaviour {
                         List<float> mPosiciones = new List<float>();
                         for(int i = 0; i < TowerManager.sInstance.mMementoTorre.mDatos.Count; i++)
                         {
-                            mPosiciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPostion.x);
+                            mPosiciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPosition.x);
                             mPosiciones.Add((int)TowerManager.sInstance.mMementoTorre.mDatos[i].mTipo);
                         }
                         
