@@ -461,7 +461,7 @@ public class CameraController : MonoBehaviour
         mGrayScale.enabled = enabled;
     }
 
-	public void AtivarEfectoTormenta(bool enabled){
+	public void ActivarEfectoTormenta(bool enabled){
 		mColorCorrection.enabled = enabled;
 	}
 

@@ -21,7 +21,7 @@ public class Tormenta : MonoBehaviour {
 
     // Each time the storm is switched on; OnDisable undoes it.
     void OnEnable () {
-        TowerManager.sInstance.mCamera.AtivarEfectoTormenta(true);
+        TowerManager.sInstance.mCamera.ActivarEfectoTormenta(true);
         // Saved before LanzarRayos swaps the skybox, so OnDisable restores the pre-storm one.
         // Saving after the coroutine starts would store the storm skybox.
         mSkyboxOriginal = RenderSettings.skybox;
@@ -30,7 +30,7 @@ public class Tormenta : MonoBehaviour {
 
     void OnDisable()
     {
-        TowerManager.sInstance.mCamera.AtivarEfectoTormenta(false);
+        TowerManager.sInstance.mCamera.ActivarEfectoTormenta(false);
         RenderSettings.skybox = mSkyboxOriginal;
     }
 
