@@ -159,8 +159,7 @@ public class UIPanelInGame : MonoBehaviour
         {
             mIsPartidaLimiteTiempo = true;
             float tSec = TowerManager.sInstance.mTIempoObjetivo;
-            // For example, 125 s
-            // gives 125 % 60 = 5 and 125 / 60 = 2, so the text is "02:05".
+            // For example, 125 s gives 125 % 60 = 5 and 125 / 60 = 2, so the text is "02:05".
             int tSegundos = (int)tSec % 60;
             int tMinutos = (int)tSec / 60;
             mTextTiempo.text = tMinutos.ToString("00") + ":" + tSegundos.ToString("00");
