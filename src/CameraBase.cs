@@ -112,14 +112,14 @@ public abstract class CameraBase : MonoBehaviour
     {
         if (UserManager.mEfectosCamaraZoom)
         {
-            float mTimeActual = Time.time;
-            float mTimeElapsed = 0f;
+            float tiempoInicio = Time.time;
+            float tiempoTranscurrido = 0f;
             Vector3 lastPosition = transform.position;
             Vector3 targetPosition = lastPosition - transform.forward * 4 - mAlturaPiso;
-            while (mTimeElapsed < 0.5f)
+            while (tiempoTranscurrido < 0.5f)
             {
-                transform.position = Vector3.Lerp(lastPosition, targetPosition, mTimeElapsed / 0.5f);
-                mTimeElapsed = Time.time - mTimeActual;
+                transform.position = Vector3.Lerp(lastPosition, targetPosition, tiempoTranscurrido / 0.5f);
+                tiempoTranscurrido = Time.time - tiempoInicio;
                 yield return new WaitForEndOfFrame();
             }
         }

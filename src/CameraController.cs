@@ -304,22 +304,22 @@ public class CameraController : MonoBehaviour
 
         mCameraActual.isMovingNow = true;
 
-        float mTimeActual = Time.time;
-        float mTimeElapsed = 0f;
+        float tiempoInicio = Time.time;
+        float tiempoTranscurrido = 0f;
         Vector3 lastPosition = transform.position;
         Quaternion lastRotation = transform.rotation;
 
         // Every move also tells the UI to hide the full loading overlay.
         UIManager.sInstance.GoToHiddenCargandoFull(1);
 
-        while (mTimeElapsed < time)
+        while (tiempoTranscurrido < time)
         {
             // t is elapsed time divided by duration. With time 1.5 and 0.75 s elapsed, the camera
             // is halfway. With time 0 the loop is skipped and the camera snaps straight to the
             // target.
-            transform.position = Vector3.Lerp(lastPosition, targetPosition, mTimeElapsed / time);
-            transform.rotation = Quaternion.Lerp(lastRotation, targetRotation, mTimeElapsed / time);
-            mTimeElapsed = Time.time - mTimeActual;
+            transform.position = Vector3.Lerp(lastPosition, targetPosition, tiempoTranscurrido / time);
+            transform.rotation = Quaternion.Lerp(lastRotation, targetRotation, tiempoTranscurrido / time);
+            tiempoTranscurrido = Time.time - tiempoInicio;
             yield return new WaitForEndOfFrame();
         }
 
@@ -353,8 +353,8 @@ public class CameraController : MonoBehaviour
 
     public IEnumerator irApreviewCorroutine()
     {
-        float mTimeActual = Time.time;
-        float mTimeElapsed = 0f;
+        float tiempoInicio = Time.time;
+        float tiempoTranscurrido = 0f;
         Vector3 lastPosition = transform.position;
         Quaternion lastRotation = transform.rotation;
 
@@ -362,11 +362,11 @@ public class CameraController : MonoBehaviour
         Quaternion targetRotation = Quaternion.LookRotation(mPuntoPreview.forward);
 
 
-        while (mTimeElapsed < 1.5f)
+        while (tiempoTranscurrido < 1.5f)
         {
-            transform.position = Vector3.Lerp(lastPosition, targetPosition, mTimeElapsed);
-            transform.rotation = Quaternion.Lerp(lastRotation, targetRotation, mTimeElapsed);
-            mTimeElapsed = Time.time - mTimeActual;
+            transform.position = Vector3.Lerp(lastPosition, targetPosition, tiempoTranscurrido);
+            transform.rotation = Quaternion.Lerp(lastRotation, targetRotation, tiempoTranscurrido);
+            tiempoTranscurrido = Time.time - tiempoInicio;
             yield return new WaitForEndOfFrame();
         }
     }

@@ -25,8 +25,8 @@ public class CameraFija : CameraBase {
 	
 	protected override IEnumerator SubirCorroutine()
 	{
-		float mTimeActual = Time.time;
-		float mTimeElapsed = 0f;
+		float tiempoInicio = Time.time;
+		float tiempoTranscurrido = 0f;
 		if (TowerManager.sInstance.mListEdificios.Count > 0)
 		{
 			// With no buildings placed, the previous target is kept.
@@ -40,11 +40,11 @@ public class CameraFija : CameraBase {
 		Vector3 lastPosition = transform.position;
 		Vector3 targetPosition = target.position + offset;
 		
-        while (mTimeElapsed < 1f)
+        while (tiempoTranscurrido < 1f)
         {
             // t is raw seconds, which matches the one-second duration of this loop.
-            transform.position = Vector3.Lerp(lastPosition, targetPosition, mTimeElapsed);
-            mTimeElapsed = Time.time - mTimeActual;
+            transform.position = Vector3.Lerp(lastPosition, targetPosition, tiempoTranscurrido);
+            tiempoTranscurrido = Time.time - tiempoInicio;
             yield return new WaitForEndOfFrame();
         }
 
@@ -58,17 +58,17 @@ public class CameraFija : CameraBase {
         // The zoom-out only happens when the user's camera zoom effect setting is on.
         if (UserManager.mEfectosCamaraZoom)
         {
-            float mTimeActual = Time.time;
-            float mTimeElapsed = 0f;
+            float tiempoInicio = Time.time;
+            float tiempoTranscurrido = 0f;
             Vector3 lastPosition = target.position + offset;
             // Backs off 8 units along the view direction and subtracts twice the floor-height
             // vector.
             Vector3 targetPosition = (lastPosition) - transform.forward * 8 - 2 * mAlturaPiso;
 
-		    while (mTimeElapsed < 0.5)
+		    while (tiempoTranscurrido < 0.5)
 		    {
-		        transform.position = Vector3.Lerp(lastPosition, targetPosition, mTimeElapsed / 0.5f);
-		        mTimeElapsed = Time.time - mTimeActual;
+		        transform.position = Vector3.Lerp(lastPosition, targetPosition, tiempoTranscurrido / 0.5f);
+		        tiempoTranscurrido = Time.time - tiempoInicio;
 		        yield return new WaitForEndOfFrame();
 		    }
 
