@@ -38,7 +38,7 @@ public class TorreRival : MonoBehaviour
 
         // Buildings are stacked from -0.45 upward. Each one is centered half its height above the
         // running top.
-        float mCurrentHeight = -0.45f;
+        float currentHeight = -0.45f;
         // Each building is lifted by the contact offset so touching colliders do not overlap.
         Vector3 diferenciaForzada = new Vector3(0, Physics.defaultContactOffset, 0);
         for (int c=0;c< uo.mDatosRondaAnterior.Count; c+=2)
@@ -50,13 +50,13 @@ public class TorreRival : MonoBehaviour
             edi.OnInit(false, null);
             edi.mTipo = te;
             edi.gameObject.transform.parent = gameObject.transform;
-            edi.transform.localPosition = new Vector3((float)uo.mDatosRondaAnterior[c], mCurrentHeight + edi.mAltura.y /2,0) + diferenciaForzada;
+            edi.transform.localPosition = new Vector3((float)uo.mDatosRondaAnterior[c], currentHeight + edi.mAltura.y /2,0) + diferenciaForzada;
             edi.mRigidbody.isKinematic = true;
             edi.BorrarCables();
             
             arrayEdificios[c / 2] = edi;
 
-            mCurrentHeight += edi.mAltura.y;
+            currentHeight += edi.mAltura.y;
             // mAltura is never reset, so it keeps counting across repeated Construir calls.
             mAltura++;
         }

@@ -75,12 +75,12 @@ public class UIVirtual : MonoBehaviour {
         {
             // The eye is looked up every frame because the camera can be rebuilt when the camera
             // mode changes.
-            GvrEye mEye = TowerManager.sInstance.mCamera.gameObject.GetComponentInChildren<GvrEye>();
-            if (mEye != null)
+            GvrEye eye = TowerManager.sInstance.mCamera.gameObject.GetComponentInChildren<GvrEye>();
+            if (eye != null)
             {
                
-                Vector3 eyePosition = mEye.transform.position;
-                Vector3 eyeDirection = mEye.transform.forward * 150.0f;
+                Vector3 eyePosition = eye.transform.position;
+                Vector3 eyeDirection = eye.transform.forward * 150.0f;
                 Debug.DrawRay(eyePosition, eyeDirection, Color.green);
                 RaycastHit hit;
                 // The cast length and the ray length both use 150, so the green debug ray shows
@@ -95,12 +95,12 @@ public class UIVirtual : MonoBehaviour {
 
                     if (hit.collider != null)
                     {
-                        UIVirtualMaskInteractuable mInteractuable = hit.collider.GetComponent<UIVirtualMaskInteractuable>();
-                        if (mInteractuable != null)
+                        UIVirtualMaskInteractuable interactuable = hit.collider.GetComponent<UIVirtualMaskInteractuable>();
+                        if (interactuable != null)
                         {
                             // The last gazed button stays in mCurrentInteractuable after the gaze
                             // moves away; it is not cleared on a miss.
-                            mCurrentInteractuable = mInteractuable;
+                            mCurrentInteractuable = interactuable;
                             // Called every frame while gazed, which keeps pushing the button's
                             // stop time forward.
                             mCurrentInteractuable.OnRayCast();

@@ -110,15 +110,15 @@ public class UIVirtualMaskInteractuable : MonoBehaviour {
                         UIManager.sInstance.GoToCargando(false);
                         // Each tower piece adds two values in order, its x position and then its
                         // type as a number, so the list length is twice the piece count.
-                        List<float> mPosiciones = new List<float>();
+                        List<float> posiciones = new List<float>();
                         for(int i = 0; i < TowerManager.sInstance.mMementoTorre.mDatos.Count; i++)
                         {
-                            mPosiciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPosition.x);
-                            mPosiciones.Add((int)TowerManager.sInstance.mMementoTorre.mDatos[i].mTipo);
+                            posiciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mPosition.x);
+                            posiciones.Add(TowerManager.sInstance.mMementoTorre.mDatos[i].mTipo);
                         }
                         
                         WWWManager.sInstance.EnviarPuntuacionPartida(TowerManager.sInstance.mKeyPartidaOnline, TowerManager.sInstance.mPuntuacion, TowerManager.sInstance.mTiempo,
-                            TowerManager.sInstance.mAltura, TowerManager.sInstance.mPerfectos, mPosiciones, (string res) =>
+                            TowerManager.sInstance.mAltura, TowerManager.sInstance.mPerfectos, posiciones, (string res) =>
                         {
                             // The pending flag is cleared only in the callback, so it stays set if
                             // the request never answers.
