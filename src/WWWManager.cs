@@ -194,7 +194,7 @@ public class WWWManager : MonoBehaviour
     }
 
 
-    public void EnviarPuntuacionPartida(string partida, int puntuacion, float tiempos, int altura, int perfectos, List<float> data, Action<string> callback)
+    public void EnviarPuntuacionPartida(string partida, int puntuacion, float tiempo, int altura, int perfectos, List<float> data, Action<string> callback)
     {
         mTimeout = false;
         mRecibido = false;
@@ -204,7 +204,7 @@ public class WWWManager : MonoBehaviour
         json.Add("id", UserManager.mUserInternalID.ToString());
         json.Add("key", partida.ToString());
         json.Add("p", puntuacion.ToString());
-        json.Add("tim", tiempos.ToString(CultureInfo.InvariantCulture));
+        json.Add("tim", tiempo.ToString(CultureInfo.InvariantCulture));
         json.Add("alt", altura.ToString());
         json.Add("per", perfectos.ToString());
         JSONArray vector = new JSONArray();
